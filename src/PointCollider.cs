@@ -1,0 +1,7 @@
+using UnityEngine;
+using GarnoNo;
+
+public class PointCollider : MonoBehaviour {
+    public PointIndexText PointIndex;
+    public bool IsSortChanger;
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Numerics;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CoinWindows : WindowsBase
+{
+    public override void Init()
+    {
+        base.Init();
+        BigInteger bigInteger = Singleton<CarManager>.Instance.getUnitReward(true) * 100;
+        BigInteger bigInteger2 = Singleton<CarManager>.Instance.getBuyPriceById(Singleton<CarManager>.Instance.maxCoinBuyId) * 2;
+        this.bigInteger = ((bigInteger > bigInteger2) ? bigInteger : bigInteger2);
+        this.text.text = "+" + CommonConvert.StringFormat(this.bigInteger);
+    }
+
+    public override void Show(Action CallBack = null, float delay = 0.25f)
+    {
+        this.Init();
+        base.Show(CallBack, delay);
+    }
+
+    public override void OnConfirm()
+    {
+        Singleton<SDKManager>.Instance.OnRewardShow(delegate ()
+        {
+            this.Hide(delegate ()
+            {
+                Singleton<CoinController>.Instance.OnCoinChanged(this.bigInteger);
+                Singleton<OnShowMsg>.Instance.onShowMsg("金币 +" + CommonConvert.StringFormat(this.bigInteger), 0.5f, 0.7f);
+            }, 0.25f);
+        });
+    }
+
+    public override void OnClose()
+    {
+        this.Hide(delegate ()
+        {
+            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1, default(Action), default(Action), default(Action));
+        }, 0.25f);
+    }
+
+    public Text text;
+
+    private BigInteger bigInteger;
+}

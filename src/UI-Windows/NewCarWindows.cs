@@ -1,0 +1,39 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NewCarWindows : WindowsBase
+{
+    public override void Init(CarItem item)
+    {
+        this.item = item;
+        this.onNewCarImage.overrideSprite = CommonResources.LoadSprite(item.curLevel.ToString("00"), "Car/");
+        this.onNewCarText.text = item.carAttribute.carName;
+        this.onNewCarRewardText.text = string.Format("+ {0}", item.carAttribute.levelUpReward);
+    }
+
+    public override void OnConfirm()
+    {
+        this.Hide(new Action(this.CallBack), 0.25f);
+    }
+
+    public override void OnClose()
+    {
+        this.Hide(new Action(this.CallBack), 0.25f);
+    }
+
+    private void CallBack()
+    {
+        Singleton<DiamoundController>.Instance.OnDioChanged((long)int.Parse(this.item.carAttribute.levelUpReward));
+        Singleton<OnShowMsg>.Instance.onShowMsg("钻石 +" + this.item.carAttribute.levelUpReward, 0.5f, 0.7f);
+        Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1, default(Action), default(Action), default(Action));
+    }
+
+    public Image onNewCarImage;
+
+    public Text onNewCarText;
+
+    public Text onNewCarRewardText;
+
+    private CarItem item;
+}
