@@ -9,8 +9,8 @@ public class CommonConvert : MonoBehaviour
     public static string StringFormat(string value)
     {
 
-        int wei = value.Length / 3;
-        int yu = value.Length % 3;
+        int wei = (value.Length - 1) / 3;
+        int yu = (value.Length - 1) % 3;
         if (wei == 0)
         {
             return value;
@@ -42,8 +42,8 @@ public class CommonConvert : MonoBehaviour
 
         string value = bigInteger.ToString();
 
-        int wei = value.Length / 3;
-        int yu = value.Length % 3;
+        int wei = (value.Length - 1) / 3;
+        int yu = (value.Length - 1) % 3;
         if (wei == 0)
         {
             return value;

@@ -62,7 +62,7 @@ public class OnGameStart : MonoBehaviour
 
     private void ThrowLevelTips()
     {
-        if (Singleton<GamePref>.Instance.level == 10 && Singleton<MainScence>.Instance.gameMode == MainScence.GameMode.Level)
+        if (Singleton<GamePref>.Instance.level == 10 && Singleton<MainScence>.Instance.gameMode == GameMode.LEVEL)
         {
             Singleton<ThrowCommentHandler>.Instance.CommentThrow(ThrowComment.Tips_10Level, "");
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GarnoNo;
 using UnityEngine;
 using UnityEngine.Events;
-using DG.Tweening;
+using GarnoNo.Copypasta;
 using System;
 #pragma warning disable 618
 
@@ -627,7 +627,7 @@ private void OnTriggerEnter2D(Collider2D other)
         }
         else if (currentRoad is RoadFinish)
         {
-            GameManager.Instance.EndRace();
+            GameManager.Instance.EndRace(true);
         }
         else
         {

@@ -33,9 +33,9 @@ public class DiamoundController : Singleton<DiamoundController>
 		});
     }
 
-    public void OnDioChanged(int value)
+    public void OnDioChanged(long value)
     {
-        Dia += value;
+        Dia += (int)value;
 
         text.text = Dia.ToString();
 

@@ -195,7 +195,7 @@ public class CarItem : MonoBehaviour ,IBeginDragHandler,IDragHandler, IEndDragHa
     /// <summary>
     /// 出生后
     /// </summary>
-    public void OnCreatItem(int level,bool isBox,bool isDrop)
+    public void OnCreatItem(int level,bool isBox = false,bool isDrop = false)
     {
         if(isBox && isDrop) //新的礼物盒：掉落
         {   

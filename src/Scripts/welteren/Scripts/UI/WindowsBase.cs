@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 
 /// <summary>
 /// 所有UI界面的基类

@@ -1,0 +1,8 @@
+/// <summary>
+/// 广告类型
+/// </summary>
+public enum AdType
+{
+    ShowInterstitialAd,
+    ShowFullScreenVideo
+}

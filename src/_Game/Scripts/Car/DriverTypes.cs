@@ -1,0 +1,7 @@
+/// <summary>
+/// Who drives a car: an index into CarFactory's drivers.
+/// </summary>
+public enum DriverTypes
+{
+    Player = 0
+}

@@ -1,0 +1,49 @@
+// Stand-in for the Unity engine (UnityEngine.SceneManagement, UnityEngine.AsyncOperation): scenes load and unload at the end of the frame.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        internal float progressValue;
+        internal bool done;
+        public bool allowSceneActivation { get; set; } = true;
+        public float progress => progressValue;
+        public bool isDone => done;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        readonly int handleValue;
+        readonly SceneData data;
+        internal Scene(int handle, SceneData data) { handleValue = handle; this.data = data; }
+        public string name => data?.name;
+        public int buildIndex => data?.buildIndex ?? -1;
+        public int handle => handleValue;
+        public bool IsValid() => data != null;
+        public bool isLoaded => data != null && System.Linq.Enumerable.Contains(Engine.LoadedScenes(), data);
+        public int rootCount => data?.roots.Count ?? 0;
+        public GameObject[] GetRootGameObjects() => data?.roots.ToArray() ?? new GameObject[0];
+        public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;
+        public static bool operator !=(Scene a, Scene b) => a.handleValue != b.handleValue;
+        public override bool Equals(object other) => other is Scene s && s == this;
+        public override int GetHashCode() => handleValue;
+    }
+
+    public static class SceneManager
+    {
+        public static UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        public static Scene GetActiveScene() => Engine.ActiveScene;
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneName, -1, mode, false);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(null, sceneBuildIndex, mode, false);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneName, -1, mode, true);
+        public static AsyncOperation UnloadSceneAsync(string sceneName) => Engine.QueueUnload(sceneName);
+    }
+}

@@ -1,0 +1,150 @@
+// Stand-in for the Unity engine (UnityEngine.UI): Graphic, Image, Text, Selectable, Button, ScrollRect, InputField; and Canvas, CanvasGroup, RectTransformUtility. No layout, no drawing.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : Behaviour
+    {
+        Color colorValue = Color.white;
+        bool raycastTargetValue = true;
+
+        public virtual Color color { get => colorValue; set => colorValue = value; }
+        public virtual bool raycastTarget { get => raycastTargetValue; set => raycastTargetValue = value; }
+        public RectTransform rectTransform => transform as RectTransform;
+    }
+
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        Sprite spriteValue, overrideSpriteValue;
+        float fillAmountValue = 1f;
+
+        public Sprite sprite { get => spriteValue; set => spriteValue = value; }
+        /// <summary>The sprite shown: the override when set, else sprite.</summary>
+        public Sprite overrideSprite { get => overrideSpriteValue != null ? overrideSpriteValue : spriteValue; set => overrideSpriteValue = value; }
+        public float fillAmount { get => fillAmountValue; set => fillAmountValue = Mathf.Clamp01(value); }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        string textValue = "";
+        public virtual string text { get => textValue; set => textValue = value ?? ""; }
+    }
+
+    public class Selectable : Behaviour
+    {
+        bool interactableValue = true;
+
+        public bool interactable { get => interactableValue; set => interactableValue = value; }
+
+        /// <summary>Interactable, and no CanvasGroup above (up to one that ignores its parents) forbids it.</summary>
+        public virtual bool IsInteractable() => interactableValue && ParentGroupAllowsInteraction();
+
+        bool ParentGroupAllowsInteraction()
+        {
+            for (var t = transform; t != null; t = t.parent)
+                foreach (var g in t.gameObject.GetComponents<CanvasGroup>())
+                {
+                    if (g.enabled && !g.interactable) return false;
+                    if (g.ignoreParentGroups) return true;
+                }
+            return true;
+        }
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+
+        ButtonClickedEvent onClickValue = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get => onClickValue; set => onClickValue = value; }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+
+        string textValue = "";
+        SubmitEvent onEndEditValue = new SubmitEvent();
+
+        public string text { get => textValue; set => textValue = value ?? ""; }
+        public SubmitEvent onEndEdit { get => onEndEditValue; set => onEndEditValue = value; }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    /// <summary>Dragging moves the content by the pointer's movement (no inertia, no elasticity).</summary>
+    public class ScrollRect : Behaviour, UnityEngine.EventSystems.IBeginDragHandler, UnityEngine.EventSystems.IDragHandler, UnityEngine.EventSystems.IEndDragHandler
+    {
+        RectTransform contentValue;
+        public RectTransform content { get => contentValue; set => contentValue = value; }
+        public bool horizontal = true;
+        public bool vertical = true;
+
+        public void OnBeginDrag(UnityEngine.EventSystems.PointerEventData eventData) { }
+        public void OnDrag(UnityEngine.EventSystems.PointerEventData eventData)
+        {
+            if (contentValue == null) return;
+            var p = contentValue.localPosition;
+            contentValue.localPosition = new Vector3(p.x + (horizontal ? eventData.delta.x : 0f), p.y + (vertical ? eventData.delta.y : 0f), p.z);
+        }
+        public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData) { }
+    }
+}
+
+namespace UnityEngine
+{
+    [RequireComponent(typeof(RectTransform))]
+    public sealed class Canvas : Behaviour
+    {
+        string sortingLayerNameValue = "Default";
+        int sortingOrderValue;
+
+        public string sortingLayerName { get => sortingLayerNameValue; set => sortingLayerNameValue = string.IsNullOrEmpty(value) ? "Default" : value; }
+        public int sortingLayerID { get => SortingLayers.IdOf(sortingLayerNameValue); set => sortingLayerNameValue = SortingLayers.NameOf(value); }
+        public int sortingOrder { get => sortingOrderValue; set => sortingOrderValue = value; }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        float alphaValue = 1f;
+        bool interactableValue = true, blocksRaycastsValue = true, ignoreParentGroupsValue;
+
+        public float alpha { get => alphaValue; set => alphaValue = value; }
+        public bool interactable { get => interactableValue; set => interactableValue = value; }
+        public bool blocksRaycasts { get => blocksRaycastsValue; set => blocksRaycastsValue = value; }
+        public bool ignoreParentGroups { get => ignoreParentGroupsValue; set => ignoreParentGroupsValue = value; }
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>
+        /// Where the ray through a screen point meets the rect's plane: for a screen-space overlay canvas (no camera) the
+        /// ray runs along +z from the screen point; with a camera, from the camera's screen point along its forward.
+        /// </summary>
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            worldPoint = Vector2.zero;
+            Vector3 origin, direction;
+            if (cam != null)
+            {
+                origin = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
+                direction = cam.transform.forward;
+            }
+            else
+            {
+                origin = new Vector3(screenPoint.x, screenPoint.y, -100f);
+                direction = Vector3.forward;
+            }
+            var normal = rect.rotation * Vector3.back;
+            float along = Vector3.Dot(direction, normal);
+            if (Math.Abs(along) < 1e-6f) return false;
+            float distance = Vector3.Dot(rect.position - origin, normal) / along;
+            if (distance < 0f) return false;
+            worldPoint = origin + direction * distance;
+            return true;
+        }
+    }
+}
