@@ -31,6 +31,8 @@ public static class Launcher
     /// <summary>Loads the loading scene and runs frames until it has brought up the main screen and the game scene.</summary>
     public static void Boot(TextWriter progress = null)
     {
+        bool gameLoaded = false;
+        SceneManager.sceneLoaded += (scene, mode) => gameLoaded |= scene.name == "GameScene";
         Engine.Launch();
         string shown = null;
         for (int frame = 0; frame < 60 * 30; frame++)
@@ -42,7 +44,7 @@ public static class Launcher
                 if (shown != "") progress.WriteLine(loading.loadingSlider.text + " " + shown);
             }
             Engine.Step();
-            if (SceneManager.GetActiveScene().name == "MainScene" && Engine.Roots().Any(r => r.scene.name == "GameScene")) break;
+            if (SceneManager.GetActiveScene().name == "MainScene" && gameLoaded) break;
             if (loading != null && progress != null && UnityEngine.Object.FindObjectOfType<OnSceneLoad>() == null)
                 progress.WriteLine(loading.loadingSlider.text + " " + loading.loadingDetail.text);
         }

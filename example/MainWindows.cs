@@ -36,6 +36,8 @@ public static class MainWindows
             case AchievementWindows achievement:
                 achievement.daySelected = new[] { Sprite.Create("daySelected"), Sprite.Create("day") };
                 achievement.achiSelected = new[] { Sprite.Create("achiSelected"), Sprite.Create("achi") };
+                achievement.dayButton = Kit.Button("dayButton", go.transform, "每日任务");
+                achievement.achiButton = Kit.Button("achiButton", go.transform, "成就");
                 break;
             case SignWindows sign:
                 var items = Kit.Go("items", go.transform);
@@ -72,8 +74,14 @@ public static class MainWindows
     /// <summary>An achievement or daily task entry of the achievements window.</summary>
     public static AchievementData Achievement(AchievementType type, Transform content)
     {
-        var data = Kit.Node<AchievementData>(type.ToString(), content).Fill("item");
+        var data = Kit.Node<AchievementData>(type.ToString(), content);
         data.type = type;
+        data.rewardTypeCoin = Kit.Go("rewardTypeCoin", data.transform).transform;
+        data.rewardTypeDia = Kit.Go("rewardTypeDia", data.transform).transform;
+        data.rewardTextCoin = Kit.Node<Text>("rewardTextCoin", data.rewardTypeCoin);
+        data.rewardTextDia = Kit.Node<Text>("rewardTextDia", data.rewardTypeDia);
+        data.claim = Kit.Button("claim", data.transform, "领取");
+        data.Fill("item").completeText.text = "已达成";
         var progress = Kit.Go("progress", data.transform);
         Kit.Node<Image>("slider", progress.transform);
         Kit.Node<Text>("Text", progress.transform);

@@ -17,10 +17,11 @@ public sealed class Game : IDisposable
 
     /// <param name="guideDone">The first-run guide has ended before (GamePrefGuidKey 1), so this start skips it.</param>
     /// <param name="prefs">More PlayerPrefs set before the start.</param>
-    public Game(bool guideDone = true, Action prefs = null, int seed = 1)
+    /// <param name="prefsFile">PlayerPrefs read from and saved to this file, as the start keeps them (memory only when null).</param>
+    public Game(bool guideDone = true, Action prefs = null, int seed = 1, string prefsFile = null)
     {
         Engine.Log = log;
-        Launcher.Setup(null);
+        Launcher.Setup(prefsFile);
         UnityEngine.Random.InitState(seed);
         if (guideDone) PlayerPrefs.SetInt("GamePrefGuidKey", 1);
         prefs?.Invoke();
@@ -47,6 +48,9 @@ public sealed class Game : IDisposable
     }
 
     public T Find<T>(string path) where T : Component => Engine.Find(path)?.GetComponent<T>();
+
+    /// <summary>Whether the object at path is shown (active in the hierarchy).</summary>
+    public bool Shown(string path) => Engine.Find(path)?.activeInHierarchy == true;
 
     public void Dispose() => Engine.Log = Console.Out;
 }

@@ -133,19 +133,15 @@ namespace UnityEngine
         }
 
         /// <summary>The GameObject at a path of names joined by '/' from a scene root (inactive ones included);
-        /// when no root has the first name, the path may start at any object of that name, the first in hierarchy order.</summary>
+        /// when no root has the first name, the path may start at any object of that name; of several objects at the
+        /// path (clones share a name) the first shown one, else the first in hierarchy order.</summary>
         public static GameObject Find(string path)
         {
-            var parts = path.Split(new[] { '/' }, 2);
-            var starts = Roots().Select(r => r.transform).ToList();
-            if (!starts.Any(t => t.name == parts[0])) starts = starts.SelectMany(Descendants).ToList();
-            foreach (var start in starts)
-                if (start.name == parts[0])
-                {
-                    var t = parts.Length == 1 ? start : start.Find(parts[1]);
-                    if (t != null) return t.gameObject;
-                }
-            return null;
+            var parts = path.Split('/');
+            var found = Roots().Select(r => r.transform).Where(t => t.name == parts[0]).ToList();
+            if (found.Count == 0) found = Roots().SelectMany(r => Descendants(r.transform)).Where(t => t.name == parts[0]).ToList();
+            foreach (var part in parts.Skip(1)) found = found.SelectMany(t => t.children).Where(c => c.name == part).ToList();
+            return (found.FirstOrDefault(t => t.gameObject.activeInHierarchy) ?? found.FirstOrDefault())?.gameObject;
         }
 
         /// <summary>A transform and everything under it, in hierarchy order.</summary>

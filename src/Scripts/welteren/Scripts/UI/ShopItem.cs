@@ -150,9 +150,9 @@ public class ShopItem : MonoBehaviour
             videoBuy.gameObject.SetActive(item.id == maxId - 2);
             cantBuy.gameObject.SetActive(item.id > maxId - 2);
         }
-        coinBuy.GetComponentInChildren<Text>().text = CommonConvert.StringFormat(coinCost);
-        diaBuy.GetComponentInChildren<Text>().text = diamoundCost.ToString();
-        cantBuy.GetComponentInChildren<Text>().text = "lv."+(item.id + 2) + " 解锁";
+        coinBuy.GetComponentInChildren<Text>(true).text = CommonConvert.StringFormat(coinCost);
+        diaBuy.GetComponentInChildren<Text>(true).text = diamoundCost.ToString();
+        cantBuy.GetComponentInChildren<Text>(true).text = "lv."+(item.id + 2) + " 解锁";
         carImage.color = item.id > Singleton<CarManager>.Instance.maxId ? Color.black : Color.white;
     }
 }
