@@ -384,7 +384,7 @@ public class MainScence : Singleton<MainScence>
         
         for (int i = 0; i < chs.Length; i++)
         {
-            itemQueen.Enqueue(int.Parse(chs[i].ToString()));
+            itemQueen.Enqueue(chs[i] - '0');
         }
     }
 
@@ -394,7 +394,7 @@ public class MainScence : Singleton<MainScence>
         string data = PlayerPrefs.GetString("itemQueen","");
         for (int i = 0; i < count; i++)
         {
-            data += level;
+            data += (char)('0' + level);
             itemQueen.Enqueue(level);
         }
         
