@@ -44,6 +44,7 @@ public static class MainWindows
                 sign.signItems = Enumerable.Range(1, 7).Select(day =>
                 {
                     var item = Kit.Node<SignItem>("day" + day, items.transform).Fill();
+                    item.curDay = day;
                     item.Lable = "第" + day + "天";
                     return item;
                 }).ToArray();
@@ -60,6 +61,9 @@ public static class MainWindows
                 for (int i = 0; i < 22; i++) Kit.Node<Image>(i == 0 || i == 21 ? "space" + i : "car" + i.ToString("00"), scroll.content).gameObject.At(100 + (i - 1) * 320, 0);
                 select.content = scroll.content;
                 select.pageView = page;
+                break;
+            case ExchangeWindows exchange:
+                foreach (var (offer, cost) in new[] { ("exchange4h", "400"), ("exchange1d", "750"), ("exchange2d", "1400") }) exchange.Set(offer, Kit.Button(offer, go.transform, cost));
                 break;
             case PowerWindows power:
                 power.diamoundButton = Kit.Button("diamoundButton", go.transform, "");
