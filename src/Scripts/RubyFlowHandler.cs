@@ -108,7 +108,7 @@ namespace GarnoNo
         {
             float delay = 0;
             float time = Time;
-            double rubyValue = totalValue / amount;
+            double rubyValue = Math.Floor(totalValue / amount);
             uint leftOver = (uint)(totalValue % amount);
             float offset = time / amount;
             for (int i = 0; i < amount; i++)
@@ -188,7 +188,7 @@ namespace GarnoNo
 
             float delay = 0;
             float time = TwoStepTime;
-            double rubyValue = totalValue / amount;
+            double rubyValue = Math.Floor(totalValue / amount);
             double leftOver = totalValue % amount;
             float offset = time / (float)amount;
             for (int i = 0; i < amount; i++)

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 namespace GarnoNo.RubyFlow
 {
     /// <summary>
-    /// How a ruby flies straight to its target, pushed aside at first.
+    /// How a ruby flies to its target at Speed, pushed sideways at first (the push fades over DistortionFadeTime).
     /// </summary>
     public class DistortedMovementSettings
     {
@@ -83,7 +83,9 @@ namespace GarnoNo.RubyFlow
                     break;
                 }
                 float fade = settings.DistortionFadeTime > 0f ? 1f - Mathf.Clamp01(time / settings.DistortionFadeTime) : 0f;
-                Vector2 direction = toTarget.normalized + settings.DistortionDirection * settings.DistortionMagnitude * fade;
+                Vector2 forward = toTarget.normalized;
+                Vector2 side = new Vector2(-forward.y, forward.x);
+                Vector2 direction = forward + side * Vector2.Dot(settings.DistortionDirection, side) * settings.DistortionMagnitude * fade;
                 transform.localPosition = position + direction * step;
                 time += Time.deltaTime;
                 yield return null;
