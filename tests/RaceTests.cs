@@ -17,13 +17,13 @@ public class RaceTests
         if (tutorialDone) PlayerPrefs.SetInt("TutorialShown", 1);
     });
 
-    static Car Car => RacingManager.Instance.PlayerCar;
+    internal static Car Car => RacingManager.Instance.PlayerCar;
     static List<RoadObject> Roads => RacingManager.Instance.roadCreator.ActiveRoads;
 
     /// <summary>Plays the thumb: holds as the car reaches the road of its pin, lets go once within release of that road's
     /// perfect point or past it (never when release is negative); runs frames until done with the thumb up (with it
     /// anyhow when it never lets go) or the time is over.</summary>
-    static void Drive(Game game, Func<bool> done, float seconds = 20f, float release = 0.3f)
+    internal static void Drive(Game game, Func<bool> done, float seconds = 20f, float release = 0.3f)
     {
         RoadObject held = null, driven = null;
         float last = float.MaxValue;
@@ -56,7 +56,7 @@ public class RaceTests
     }
 
     /// <summary>Takes the props off the roads laid and to be laid, then puts the named ones on a turn.</summary>
-    static void Props(RoadObject turn = null, params string[] names)
+    internal static void Props(RoadObject turn = null, params string[] names)
     {
         var creator = RacingManager.Instance.roadCreator;
         if (turn == null)
