@@ -88,7 +88,9 @@ public static class GameScene
         comments.Set("perfectText", Label("perfectText", comments.transform, "Perfect", false)).Set("tips_10level", Label("tips_10level", comments.transform, "Tip", false));
         var tapToStart = Kit.Node<TapToStart>("TapToStart", canvas.transform);
         tapToStart.Set("text", Label("text", tapToStart.transform, "Tap to start"));
-        Kit.Node<TapToRestart>("TapToRestart", canvas.transform).Fill().GetComponentInChildren<TextMeshProUGUI>(true).gameObject.SetActive(false);
+        var restartText = Kit.Node<TapToRestart>("TapToRestart", canvas.transform).Fill().GetComponentInChildren<TextMeshProUGUI>(true);
+        restartText.text = "Tap to restart";
+        restartText.gameObject.SetActive(false);
 
         var gameManager = Kit.Node<GameManager>("GameManager", null);
         gameManager.GameSettings = Settings();

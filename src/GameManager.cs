@@ -269,7 +269,7 @@ public class GameManager : Singleton<GameManager>
 
     public gameReward getNextgameRewards() 
     {
-        var result = 0;
+        var result = gameRewards.Count - 1;
         for(var i = 0; i < gameRewards.Count; i++) 
         {
             if(score < gameRewards[i].rewardScores) 
