@@ -60,6 +60,8 @@ public static class MainWindows
                 scroll.content.sizeDelta = new Vector2(22 * 320f, 300f);
                 for (int i = 0; i < 22; i++) Kit.Node<Image>(i == 0 || i == 21 ? "space" + i : "car" + i.ToString("00"), scroll.content).gameObject.At(100 + (i - 1) * 320, 0);
                 select.content = scroll.content;
+                select.tips = Kit.Node<Text>("tips", go.transform);
+                select.tips.text = "合成该车辆后解锁";
                 select.pageView = page;
                 break;
             case ExchangeWindows exchange:
