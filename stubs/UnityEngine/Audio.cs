@@ -7,28 +7,18 @@ namespace UnityEngine
     {
         AudioClip clipValue;
         bool muteValue, loopValue;
-        float volumeValue = 1f;
-        [NonSerialized] bool playing;
-        [NonSerialized] float playStartedAt;
 
         public AudioClip clip { get => clipValue; set => clipValue = value; }
         public bool mute { get => muteValue; set => muteValue = value; }
         public bool loop { get => loopValue; set => loopValue = value; }
-        public float volume { get => volumeValue; set => volumeValue = Math.Clamp(value, 0f, 1f); }
-
-        /// <summary>True from Play until Stop, or until the clip's length has passed when not looping (audio runs on unscaled time).</summary>
-        public bool isPlaying =>
-            playing && clipValue != null && isActiveAndEnabled && (loopValue || Time.unscaledTime - playStartedAt < clipValue.length);
 
         public void Play()
         {
             if (!CanPlay()) return;
-            playing = true;
-            playStartedAt = Time.unscaledTime;
             Sound(clipValue);
         }
 
-        public void Stop() => playing = false;
+        public void Stop() { }
 
         public void PlayOneShot(AudioClip clip)
         {

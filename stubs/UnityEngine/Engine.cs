@@ -164,8 +164,6 @@ namespace UnityEngine
         internal static SceneData ActiveSceneData => activeScene ?? scenes.FirstOrDefault();
         internal static IEnumerable<SceneData> LoadedScenes() { foreach (var s in scenes.ToList()) yield return s; if (dontDestroy != null) yield return dontDestroy; }
         internal static Scene ActiveScene => ActiveSceneData?.handle ?? default;
-        internal static int SceneCount => sceneBuilders.Count;
-        internal static string SceneName(int index) => index >= 0 && index < sceneBuilders.Count ? sceneBuilders[index].name : null;
 
         internal static AsyncOperation QueueLoad(string name, int index, LoadSceneMode mode, bool async)
         {
@@ -511,7 +509,6 @@ namespace UnityEngine
         {
             foreach (var co in coroutines) if (co.owner == owner && co.root == routine) co.done = true;
         }
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine) { if (routine != null) routine.done = true; }
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (var co in coroutines) if (co.owner == owner) co.done = true;
@@ -573,7 +570,6 @@ namespace UnityEngine
         {
             foreach (var i in invokes) if (i.owner == owner && (method == null || i.method == method)) i.cancelled = true;
         }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => !i.cancelled && i.owner == owner && i.method == method);
 
         static void RunInvokes()
         {

@@ -15,8 +15,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> calls = new List<Delegate>();
 
         internal void Add(Delegate call) { if (call != null) (calls ??= new List<Delegate>()).Add(call); }
-        internal void Remove(Delegate call) { calls?.RemoveAll(c => c.Equals(call)); }
-        public void RemoveAllListeners() => calls?.Clear();
 
         /// <summary>The listeners to call now (added during Invoke: next time); those on a destroyed object are skipped, as Unity does.</summary>
         internal IEnumerable<T> Prepare<T>() where T : Delegate
@@ -34,7 +32,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (var c in Prepare<UnityAction>()) c(); }
     }
 
@@ -42,7 +39,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (var c in Prepare<UnityAction<T0>>()) c(arg0); }
     }
 }

@@ -25,12 +25,9 @@ namespace UnityEngine
     {
         bool enabledValue = true;
         string sortingLayerNameValue = "Default";
-        int sortingOrderValue;
 
         public bool enabled { get => enabledValue; set => enabledValue = value; }
         public string sortingLayerName { get => sortingLayerNameValue; set => sortingLayerNameValue = string.IsNullOrEmpty(value) ? "Default" : value; }
-        public int sortingLayerID { get => SortingLayers.IdOf(sortingLayerNameValue); set => sortingLayerNameValue = SortingLayers.NameOf(value); }
-        public int sortingOrder { get => sortingOrderValue; set => sortingOrderValue = value; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -65,22 +62,18 @@ namespace UnityEngine
     [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
-        bool emissionEnabled = true;
         MinMaxCurve rateOverTimeValue = new MinMaxCurve(10f);
         MinMaxCurve rateOverDistanceValue = new MinMaxCurve(0f);
         [NonSerialized] bool playing;
-        [NonSerialized] int plays;
 
         public bool isPlaying => playing;
-        /// <summary>Not a Unity API: how many times this system was started with Play (directly or as a child).</summary>
-        public int playCount => plays;
 
         public EmissionModule emission => new EmissionModule(this);
 
         public void Play() => Play(true);
         public void Play(bool withChildren)
         {
-            foreach (var ps in Systems(withChildren)) { ps.playing = true; ps.plays++; }
+            foreach (var ps in Systems(withChildren)) { ps.playing = true; }
         }
         public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
@@ -96,7 +89,6 @@ namespace UnityEngine
         {
             readonly ParticleSystem system;
             internal EmissionModule(ParticleSystem system) { this.system = system; }
-            public bool enabled { get => system.emissionEnabled; set => system.emissionEnabled = value; }
             public MinMaxCurve rateOverTime { get => system.rateOverTimeValue; set => system.rateOverTimeValue = value; }
             public MinMaxCurve rateOverDistance { get => system.rateOverDistanceValue; set => system.rateOverDistanceValue = value; }
         }
@@ -118,7 +110,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps its parameters and the state last played. The scene's animation events are wired with <see cref="AddEvent"/>;
+    /// Keeps its bool parameters. The scene's animation events are wired with <see cref="AddEvent"/>;
     /// like Unity's default, disabling the Animator (or deactivating its object) resets parameters and drops pending events.
     /// </summary>
     public class Animator : Behaviour
@@ -142,9 +134,7 @@ namespace UnityEngine
         float speedValue = 1f;
         List<WiredEvent> events = new List<WiredEvent>();
         [NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] HashSet<string> triggers = new HashSet<string>();
         [NonSerialized] List<Pending> pending = new List<Pending>();
-        [NonSerialized] string lastPlayedValue;
 
         public float speed { get => speedValue; set => speedValue = value; }
 
@@ -154,19 +144,11 @@ namespace UnityEngine
             bools[name] = value;
             if (value && !old) Fire(name);
         }
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
-        public void SetTrigger(string name) { triggers.Add(name); Fire(name); }
-        public void ResetTrigger(string name) => triggers.Remove(name);
+        public void SetTrigger(string name) { Fire(name); }
         public void Play(string stateName, int layer = -1)
         {
-            lastPlayedValue = stateName;
             Fire(stateName);
         }
-
-        /// <summary>Not a Unity API: whether the trigger was set and not reset since.</summary>
-        public bool IsTriggerSet(string name) => triggers.Contains(name);
-        /// <summary>Not a Unity API: the state name last given to Play (null if none).</summary>
-        public string lastPlayed => lastPlayedValue;
 
         /// <summary>
         /// Not a Unity API: wires an animation event as a scene's clip would. <paramref name="when"/> is a state name (Play),
@@ -182,7 +164,6 @@ namespace UnityEngine
         void OnDisable()
         {
             bools.Clear();
-            triggers.Clear();
             pending.Clear();
         }
 
@@ -239,12 +220,10 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         float orthographicSizeValue = 5f;
-        bool orthographicValue = true;
         Color backgroundColorValue = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
         Rect rectValue = new Rect(0f, 0f, 1f, 1f);
 
         public float orthographicSize { get => orthographicSizeValue; set => orthographicSizeValue = value; }
-        public bool orthographic { get => orthographicValue; set => orthographicValue = value; }
         public Color backgroundColor { get => backgroundColorValue; set => backgroundColorValue = value; }
         public Rect rect { get => rectValue; set => rectValue = value; }
 

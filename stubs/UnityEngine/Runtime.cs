@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float fixedTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float deltaTime => inFixed ? fixedStep : frameDelta;
         public static float unscaledDeltaTime => FrameTime;
         public static float fixedDeltaTime { get => fixedStep; set => fixedStep = value; }
@@ -78,7 +77,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => values[key] = value;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => values[key] = value ?? "";
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
         internal static void Reset() { values.Clear(); FilePath = null; }
@@ -92,7 +90,6 @@ namespace UnityEngine
         public static void Register(string path, Object asset) => assets[path] = asset;
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type)
         {
             if (!assets.TryGetValue(path, out var asset)) return null;
@@ -107,14 +104,12 @@ namespace UnityEngine
 
     public static class Input
     {
-        static bool mouseHeld, mouseDown, mouseUp;
+        static bool mouseHeld;
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
-        public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKey(KeyCode key) => keys.Contains(key);
 
@@ -123,12 +118,11 @@ namespace UnityEngine
         {
             if (down == mouseHeld) return;
             mouseHeld = down;
-            if (down) mouseDown = true; else mouseUp = true;
         }
         /// <summary>Not a Unity API: the key is down during the next frame.</summary>
         public static void PressKey(KeyCode key) => keys.Add(key);
 
-        internal static void EndFrame() { keys.Clear(); mouseDown = mouseUp = false; }
+        internal static void EndFrame() { keys.Clear(); }
         internal static void Reset() { EndFrame(); mouseHeld = false; mousePosition = Vector3.zero; }
     }
 
@@ -142,7 +136,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
     }
 
     public static class Handheld
@@ -154,9 +147,6 @@ namespace UnityEngine
     {
         static readonly string[] names = new string[32];
         static LayerMask() => Reset();
-        public int value;
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
 
         /// <summary>Not a Unity API: gives a layer its name (the project's layer settings).</summary>
         public static void Define(int layer, string name) => names[layer] = name;
@@ -182,10 +172,9 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    /// <summary>A blank image: a name and a size, nothing to draw.</summary>
+    /// <summary>A blank image: a name, nothing to draw.</summary>
     public class Sprite : Object
     {
-        public Rect rect { get; set; } = new Rect(0, 0, 100, 100);
         public static Sprite Create(string name) => new Sprite { name = name };
         public int GetPhysicsShapeCount() => 0;
         public int GetPhysicsShape(int shapeIdx, List<Vector2> physicsShape) => 0;

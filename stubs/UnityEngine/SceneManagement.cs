@@ -25,11 +25,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle, SceneData data) { handleValue = handle; this.data = data; }
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
-        public int handle => handleValue;
-        public bool IsValid() => data != null;
-        public bool isLoaded => data != null && System.Linq.Enumerable.Contains(Engine.LoadedScenes(), data);
-        public int rootCount => data?.roots.Count ?? 0;
-        public GameObject[] GetRootGameObjects() => data?.roots.ToArray() ?? new GameObject[0];
         public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;
         public static bool operator !=(Scene a, Scene b) => a.handleValue != b.handleValue;
         public override bool Equals(object other) => other is Scene s && s == this;

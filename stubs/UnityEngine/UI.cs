@@ -8,10 +8,8 @@ namespace UnityEngine.UI
     public abstract class Graphic : Behaviour
     {
         Color colorValue = Color.white;
-        bool raycastTargetValue = true;
 
         public virtual Color color { get => colorValue; set => colorValue = value; }
-        public virtual bool raycastTarget { get => raycastTargetValue; set => raycastTargetValue = value; }
         public RectTransform rectTransform => transform as RectTransform;
     }
 
@@ -102,7 +100,6 @@ namespace UnityEngine
         string sortingLayerNameValue = "Default";
         int sortingOrderValue;
 
-        public string sortingLayerName { get => sortingLayerNameValue; set => sortingLayerNameValue = string.IsNullOrEmpty(value) ? "Default" : value; }
         public int sortingLayerID { get => SortingLayers.IdOf(sortingLayerNameValue); set => sortingLayerNameValue = SortingLayers.NameOf(value); }
         public int sortingOrder { get => sortingOrderValue; set => sortingOrderValue = value; }
     }
