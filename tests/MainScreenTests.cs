@@ -209,17 +209,13 @@ public class MainScreenTests
     public void TheGuideStepsOnWithBuyingMergingAndSelecting()
     {
         using var game = new Game(guideDone: false);
-        var guide = game.Find<Animation>("GuidMgr");
-        game.Do("click buyCar");
-        Assert.Equal("guid2", guide.lastPlayed);
-        game.Do("drag car1 car2", "wait 0.3");
-        Assert.Equal("guid3", guide.lastPlayed);
-        game.Do("drag car2 selectCar");
-        Assert.Equal("guid4", guide.lastPlayed);
+        Assert.Contains("animation: guid2", game.Do("click buyCar"));
+        Assert.Contains("animation: guid3", game.Do("drag car1 car2", "wait 0.3"));
+        Assert.Contains("animation: guid4", game.Do("drag car2 selectCar"));
         game.Do("wait 21");
         Assert.False(game.Shown("NewCarWindows"));
         Assert.False(game.Shown("ItemContent/AirDrop(Clone)"));
-        Assert.Equal(new[] { "guid2", "guid3", "guid4" }, guide.played);
+        Assert.Equal(3, game.Log.Split("animation: ").Length - 1);
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Renderer, SpriteRenderer, TrailRenderer, ParticleSystem, Animator, Animation, Camera, MeshFilter, Mesh; they keep their state, nothing is drawn.
+// Stand-in for the Unity engine (UnityEngine): Renderer, SpriteRenderer, TrailRenderer, ParticleSystem, Animator, Animation, Camera, MeshFilter, Mesh; they keep their state, nothing is drawn; an Animation clip played writes "animation: <name>" to Engine.Log.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -197,23 +197,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The legacy Animation component: remembers what was played.</summary>
+    /// <summary>The legacy Animation component: a clip played writes "animation: <name>" to Engine.Log.</summary>
     public class Animation : Behaviour
     {
-        [NonSerialized] string lastPlayedValue;
-        [NonSerialized] readonly List<string> playedValue = new List<string>();
-
         public bool Play(string animation)
         {
-            lastPlayedValue = animation;
-            playedValue.Add(animation);
+            Engine.Log.WriteLine("animation: " + animation);
             return true;
         }
-
-        /// <summary>Not a Unity API: the clip name last given to Play (null if none).</summary>
-        public string lastPlayed => lastPlayedValue;
-        /// <summary>Not a Unity API: every clip name given to Play, in order.</summary>
-        public IReadOnlyList<string> played => playedValue;
     }
 
     /// <summary>An orthographic camera: keeps its settings and converts between world, viewport and screen points.</summary>
