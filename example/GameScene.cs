@@ -106,6 +106,7 @@ public static class GameScene
 
         var rubyFlow = Kit.Node<RubyFlowHandler>("RubyFlowHandler", null, true);
         rubyFlow.gameObject.AddComponent<Canvas>();
+        ((RectTransform)rubyFlow.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         rubyFlow.Fill();
     }
 

@@ -28,26 +28,30 @@ public static class Launcher
         GameScene.DefineLayers();
     }
 
-    /// <summary>Loads the loading scene and runs frames until it has brought up the main screen and the game scene.</summary>
+    /// <summary>Loads the loading scene and runs frames until it has brought up the main screen and the game scene,
+    /// and the windows that opened at launch have started.</summary>
     public static void Boot(TextWriter progress = null)
     {
         bool gameLoaded = false;
         SceneManager.sceneLoaded += (scene, mode) => gameLoaded |= scene.name == "GameScene";
         Engine.Launch();
-        string shown = null;
+        string shown = null, printed = null;
+        OnSceneLoad loading = null;
         for (int frame = 0; frame < 60 * 30; frame++)
         {
-            var loading = UnityEngine.Object.FindObjectOfType<OnSceneLoad>();
+            loading = UnityEngine.Object.FindObjectOfType<OnSceneLoad>() ?? loading;
             if (loading != null && progress != null && loading.loadingDetail.text != shown)
             {
                 shown = loading.loadingDetail.text;
-                if (shown != "") progress.WriteLine(loading.loadingSlider.text + " " + shown);
+                if (shown != "") progress.WriteLine(printed = loading.loadingSlider.text + " " + shown);
             }
             Engine.Step();
             if (SceneManager.GetActiveScene().name == "MainScene" && gameLoaded) break;
-            if (loading != null && progress != null && UnityEngine.Object.FindObjectOfType<OnSceneLoad>() == null)
-                progress.WriteLine(loading.loadingSlider.text + " " + loading.loadingDetail.text);
         }
+        if (loading is not null && progress != null && loading.loadingSlider.text + " " + loading.loadingDetail.text != printed)
+            progress.WriteLine(loading.loadingSlider.text + " " + loading.loadingDetail.text);
+        // a window shown from a Start starts on the frame after
+        Engine.Step();
         Engine.Step();
     }
 
@@ -100,7 +104,7 @@ public static class Launcher
     {
         var button = Find(path).GetComponent<Button>() ?? throw new ArgumentException("no button at " + path);
         if (!button.gameObject.activeInHierarchy || !button.IsInteractable()) { output.WriteLine("can't click " + path + ": " + (button.gameObject.activeInHierarchy ? "not interactable" : "not shown")); return; }
-        button.onClick.Invoke();
+        Handle(button.onClick.Invoke);
         Engine.Step();
     }
 
@@ -115,14 +119,21 @@ public static class Launcher
         var drag = Handlers<IDragHandler>(source);
         var endDrag = Handlers<IEndDragHandler>(source);
         if (begin.Length + drag.Length + endDrag.Length == 0) { output.WriteLine("nothing to drag at " + from); return; }
-        foreach (var h in begin) h.OnBeginDrag(data);
+        foreach (var h in begin) Handle(() => h.OnBeginDrag(data));
         Engine.Step();
         data.delta = end - start;
         data.position = end;
-        foreach (var h in drag) h.OnDrag(data);
+        foreach (var h in drag) Handle(() => h.OnDrag(data));
         Engine.Step();
-        foreach (var h in endDrag) h.OnEndDrag(data);
+        foreach (var h in endDrag) Handle(() => h.OnEndDrag(data));
         Engine.Step();
+    }
+
+    /// <summary>Calls a game handler as the event system does: an exception it throws is logged and input goes on.</summary>
+    static void Handle(Action handler)
+    {
+        try { handler(); }
+        catch (Exception e) { Debug.LogException(e); }
     }
 
     /// <summary>The handlers on the object or its nearest parent that has one, as the event system finds them.</summary>
@@ -140,7 +151,7 @@ public static class Launcher
     {
         var field = Find(path).GetComponent<InputField>() ?? throw new ArgumentException("no input field at " + path);
         field.text = text;
-        field.onEndEdit.Invoke(text);
+        Handle(() => field.onEndEdit.Invoke(text));
         Engine.Step();
     }
 }

@@ -34,7 +34,8 @@ public class ComponentTests
         float start = Time.time;
         flow.SpawnRubyFlowTwoStep(100, 4u, car, target);
         var ruby = flow.GetComponentInChildren<Ruby>();
-        Assert.Equal(flow.TransformToScreenPosition(car), (Vector2)ruby.transform.localPosition);
+        var onScreen = Camera.main.WorldToScreenPoint(car.position);
+        Assert.InRange(((Vector2)ruby.transform.localPosition - new Vector2(onScreen.x - Screen.width / 2f, onScreen.y - Screen.height / 2f)).magnitude, 0f, 0.01f);
         game.Do("wait 0.55");
         float spread = ((Vector2)ruby.transform.localPosition - flow.TransformToScreenPosition(car)).magnitude;
         Assert.InRange(spread, 0.5f * 25f - 1f, 0.5f * 100f + 1f);

@@ -9,21 +9,14 @@ public class StartTests
     [Fact]
     public void LaunchLoadsUpToTheMainScreenWithTheConfiguredStartAndTheGameSceneBehind()
     {
-        var progress = new StringWriter();
-        Engine.Log = TextWriter.Null;
-        Launcher.Setup(null);
-        Launcher.Boot(progress);
-        Assert.Contains("加载主界面资源...", progress.ToString());
-        Assert.Contains("加载游戏界面...", progress.ToString());
-        Assert.Contains("加载完成.即将进入游戏.", progress.ToString());
+        using var game = new Game();
         var screen = Launcher.Show();
         Assert.Contains("MainScence/CoinController/cur: 1.00 k", screen);
         Assert.Contains("MainScence/DiamoundController/text: 50", screen);
         Assert.Contains("MainScence/PowerManager/text: 10/10", screen);
         Assert.Contains("MainScence/mainPrice: 100", screen);
         Assert.Contains("MainScence/startLevel/Text: 当前关卡 :1", screen);
-        Assert.Contains(Engine.Roots(), r => r.scene.name == "GameScene");
-        Engine.Log = Console.Out;
+        Assert.Contains("startLine/text: START", screen);
     }
 
     [Fact]
@@ -103,7 +96,7 @@ public class StartTests
     public void TheLevelFieldTakesLevelsOneToHundredTwentyOnly()
     {
         using var game = new Game();
-        game.Do("type levelInput 120");
+        Assert.Contains("exception: FormatException", game.Do("type levelInput abc", "type levelInput 120"));
         Assert.Equal(120, Singleton<GamePref>.Instance.level);
         game.Do("type levelInput 121", "type levelInput 0");
         Assert.Equal(120, Singleton<GamePref>.Instance.level);

@@ -93,7 +93,6 @@ public class WindowTests
             PlayerPrefs.SetInt("SignManagercurSignDay", 3);
             PlayerPrefs.SetInt("SignManagerSigned", 1);
         });
-        game.Do("wait 1");
         Assert.Equal("x40", game.Text("SignWindows/items/day4/curValueText"));
         Assert.Equal(new[] { true, true, true, false, false, false, false },
             Enumerable.Range(1, 7).Select(d => game.Shown("SignWindows/items/day" + d + "/checkMask")));
