@@ -272,10 +272,16 @@ public class WindowTests
         Assert.Equal(2, Singleton<CarManager>.Instance.curSpeed);
         Assert.Equal(("10", "10/秒"), (game.Text("curRewardText"), game.Text("CoinController/reward")));
         Assert.StartsWith("持续时间: 06:3", game.Text("lastTimeText"));
+        var coins = GamePref.Instance.bigCoin;
+        game.Do("wait 20");
+        Assert.Equal(coins + 40, GamePref.Instance.bigCoin);
         PlayerPrefs.SetString("SpeedRiseLastTime", "2");
         game.Do("wait 4");
         Assert.Equal(("持续时间: 00:00", "5/秒"), (game.Text("lastTimeText"), game.Text("CoinController/reward")));
         Assert.Equal(1, Singleton<CarManager>.Instance.curSpeed);
+        coins = GamePref.Instance.bigCoin;
+        game.Do("wait 20");
+        Assert.Equal(coins + 20, GamePref.Instance.bigCoin);
     }
 
     [Fact]

@@ -61,6 +61,17 @@ public class SpeedRiseWindows : WindowsBase
         }
     }
 
+    /// <summary>
+    /// 车重新设置状态,收益间隔跟随速度
+    /// </summary>
+    private void UpdateCarsSpeed()
+    {
+        foreach (var item in Singleton<CarManager>.Instance.carItems)
+        {
+            item.Init(item.id, item.curLevel, item.isBox);
+        }
+    }
+
     public IEnumerator UpdateSpeedTimes()
     {
         while (true)
@@ -76,6 +87,7 @@ public class SpeedRiseWindows : WindowsBase
                 else
                 {
                     Singleton<CarManager>.Instance.curSpeed = 1;
+                    UpdateCarsSpeed();
                     UpdateTime();
                 }
             }
@@ -97,6 +109,7 @@ public class SpeedRiseWindows : WindowsBase
             if (Singleton<CarManager>.Instance.curSpeed == 1)
             {
                 Singleton<CarManager>.Instance.curSpeed = 2;
+                UpdateCarsSpeed();
                 lastSeconds += 200;
                 getSpeedAnimator.Play("onSpeedRise",0);
                 InitValue();
