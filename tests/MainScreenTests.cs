@@ -115,6 +115,10 @@ public class MainScreenTests
         Assert.Equal(3, Singleton<MainScence>.Instance.selectedCar);
         Assert.Equal("Car/03", game.Find<Image>("selectCar").overrideSprite.name);
         Assert.True(game.Shown("car1/car"));
+        game.Do("click selectCar", "wait 0.5");
+        Assert.Equal("小皮卡", game.Text("SelectCarWindows/carName"));
+        game.Do("click SelectCarWindows/confirm", "wait 0.5");
+        Assert.Equal(3, Singleton<MainScence>.Instance.selectedCar);
         game.Do("click selectCar", "wait 0.5", "drag pageView/content/car03 pageView/content/car01", "wait 2");
         Assert.Equal("敞篷车", game.Text("SelectCarWindows/carName"));
         game.Do("click SelectCarWindows/confirm", "wait 0.5");

@@ -37,6 +37,7 @@ public class SelectCarWindows : WindowsBase
         if (!isInit)
         {
             Init();
+            pageView.centerItemId = Singleton<MainScence>.Instance.selectedCar;
         }
         UpdateAllState();
         base.Show(CallBack, delay);
