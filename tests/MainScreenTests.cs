@@ -81,7 +81,7 @@ public class MainScreenTests
         game.Do("drag car1 car2");
         Assert.Equal("5", game.Text("car1/levelback/Text"));
         Assert.Equal("3", game.Text("car2/levelback/Text"));
-        game.Do("drag car1 -", "drag car1 car1", "drag car1 car3/GiftBox");
+        game.Do("drag car1 -", "drag car1 car1", "drag car1 car1/back", "drag car1 car3/GiftBox");
         Assert.Equal("5", game.Text("car1/levelback/Text"));
         Assert.True(game.Shown("car3/GiftBox"));
         Assert.Equal("Canvas/MainScence/CarManager/car1", Engine.PathOf(game.Find<Image>("car1/car").transform.parent));

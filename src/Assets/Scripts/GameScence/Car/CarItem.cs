@@ -292,7 +292,7 @@ public class CarItem : MonoBehaviour ,IBeginDragHandler,IDragHandler, IEndDragHa
             return ;
         }
 
-        if(obj.GetComponent<CarItem>() == this)
+        if(obj.GetComponentInParent<CarItem>() == this)
         {
             UpdateItemStateOnEndDrag();         
             
