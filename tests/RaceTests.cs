@@ -281,7 +281,14 @@ public class RaceTests
         using var game = Started(20, "startEndless", seed: 2);
         var colors = GameManager.Instance.GameSettings.RoadLevelColors.List;
         Props();
-        Drive(game, () => Car.LastEnteredRoad.IsLevelChangerBegin, 60f);
+        RoadObject before = null;
+        Drive(game, () =>
+        {
+            if (Car.LastEnteredRoad.IsLevelChangerBegin) return true;
+            before = Car.LastEnteredRoad;
+            return false;
+        }, 60f);
+        Assert.True(Roads[Roads.IndexOf(before) + 1].IsLevelChangerBegin);
         DriveFor(game, 1f);
         Assert.Equal(10.5f, Camera.main.orthographicSize, 1);
         Drive(game, () => Car.LastEnteredRoad.IsLevelChangerEnd, 20f);

@@ -113,7 +113,7 @@ public class RoadCreator : RGMonoBehaviour
         {
             if (spawnedAfterTransitionStart == 0)
             {
-                SpawnStraightRoad();
+                OnRoadCreated?.Invoke(SpawnStraightRoad());
             }
             spawnedAfterTransitionStart++;
             road = SpawnStraightRoad();
