@@ -31,7 +31,6 @@ namespace UnityEngine
         static readonly List<SceneData> scenes = new List<SceneData>();
         static SceneData dontDestroy;
         static SceneData activeScene;
-        static int sceneHandles;
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
@@ -204,7 +203,7 @@ namespace UnityEngine
             if (index < 0 || index >= sceneBuilders.Count) { Debug.LogError("Scene '" + op.name + "' couldn't be loaded: it is not registered"); return; }
             if (op.mode == LoadSceneMode.Single) foreach (var old in scenes.ToList()) UnloadNow(old);
             var sd = new SceneData { name = sceneBuilders[index].name, buildIndex = index };
-            sd.handle = new Scene(++sceneHandles, sd);
+            sd.handle = new Scene(sd);
             scenes.Add(sd);
             if (op.mode == LoadSceneMode.Single || activeScene == null) activeScene = sd;
             var saved = buildTarget;
@@ -227,7 +226,7 @@ namespace UnityEngine
         internal static void MoveToDontDestroy(GameObject root)
         {
             if (root.transform.parent != null) return;
-            if (dontDestroy == null) { dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 }; dontDestroy.handle = new Scene(++sceneHandles, dontDestroy); }
+            if (dontDestroy == null) { dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 }; dontDestroy.handle = new Scene(dontDestroy); }
             root.sceneData?.roots.Remove(root);
             dontDestroy.roots.Add(root);
             MoveToScene(root, dontDestroy);

@@ -20,15 +20,10 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        readonly int handleValue;
         readonly SceneData data;
-        internal Scene(int handle, SceneData data) { handleValue = handle; this.data = data; }
+        internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
-        public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;
-        public static bool operator !=(Scene a, Scene b) => a.handleValue != b.handleValue;
-        public override bool Equals(object other) => other is Scene s && s == this;
-        public override int GetHashCode() => handleValue;
     }
 
     public static class SceneManager
