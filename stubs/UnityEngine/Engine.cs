@@ -193,7 +193,7 @@ namespace UnityEngine
                     else Debug.LogError("Scene to unload is invalid: " + next.name);
                 }
                 else LoadNow(next);
-                if (next.op != null) { next.op.progressValue = 1f; next.op.done = true; }
+                if (next.op != null) next.op.progressValue = 1f;
             }
         }
 
@@ -518,29 +518,15 @@ namespace UnityEngine
             co.waitingFor = null;
             co.resumeAt = 0f;
             co.lastFrame = Time.frameCount;
-            while (!co.done)
+            bool moved;
+            try { moved = co.root.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); co.done = true; return; }
+            if (co.done) return;
+            if (!moved) { co.done = true; return; }
+            switch (co.root.Current)
             {
-                var top = co.stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); co.done = true; return; }
-                if (co.done) return;
-                if (!moved)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0) { co.done = true; return; }
-                    continue;
-                }
-                switch (top.Current)
-                {
-                    case IEnumerator nested: co.stack.Push(nested); continue;
-                    case WaitForSeconds w: co.resumeAt = Time.time + w.seconds; co.realtime = false; return;
-                    case WaitForSecondsRealtime w: co.resumeAt = Time.unscaledTime + w.seconds; co.realtime = true; return;
-                    case WaitForEndOfFrame _: co.waitingFor = top.Current; return;
-                    case Coroutine other: if (!other.done) co.waitingFor = other; else continue; return;
-                    case AsyncOperation op: if (!op.isDone) co.waitingFor = op; return;
-                    default: return;
-                }
+                case WaitForSeconds w: co.resumeAt = Time.time + w.seconds; return;
+                case WaitForEndOfFrame _: co.waitingFor = co.root.Current; return;
             }
         }
 
@@ -554,9 +540,7 @@ namespace UnityEngine
                 if (!endOfFrame)
                 {
                     if (co.lastFrame == Time.frameCount) continue;
-                    if (co.waitingFor is Coroutine other && !other.done) continue;
-                    if (co.waitingFor is AsyncOperation op && !op.isDone) continue;
-                    if (co.resumeAt > (co.realtime ? Time.unscaledTime : Time.time)) continue;
+                    if (co.resumeAt > Time.time) continue;
                 }
                 Advance(co);
             }

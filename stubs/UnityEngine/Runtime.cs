@@ -15,7 +15,6 @@ namespace UnityEngine
         static bool inFixed;
         public static int frameCount { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float fixedTime { get; private set; }
         public static float deltaTime => inFixed ? fixedStep : frameDelta;
         public static float unscaledDeltaTime => FrameTime;
@@ -27,11 +26,10 @@ namespace UnityEngine
             frameCount++;
             frameDelta = FrameTime * scale;
             time += frameDelta;
-            unscaledTime += FrameTime;
         }
         internal static void BeginFixed() { inFixed = true; fixedTime += fixedStep; }
         internal static void EndFixed() => inFixed = false;
-        internal static void Reset() { frameCount = 0; time = unscaledTime = fixedTime = frameDelta = 0f; fixedStep = 0.02f; scale = 1f; inFixed = false; }
+        internal static void Reset() { frameCount = 0; time = fixedTime = frameDelta = 0f; fixedStep = 0.02f; scale = 1f; inFixed = false; }
     }
 
     public static class Debug

@@ -7,10 +7,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal float progressValue;
-        internal bool done;
         public bool allowSceneActivation { get; set; } = true;
         public float progress => progressValue;
-        public bool isDone => done;
     }
 }
 
