@@ -35,7 +35,6 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<(Object obj, float at)> delayedDestroys = new List<(Object, float)>();
         static readonly List<SceneOp> sceneOps = new List<SceneOp>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<Type, Component> findCache = new Dictionary<Type, Component>();
@@ -71,7 +70,7 @@ namespace UnityEngine
         {
             foreach (var sd in LoadedScenes().ToList()) foreach (var root in sd.roots) MarkDestroyed(root);
             sceneBuilders.Clear(); scenes.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear();
-            destroyQueue.Clear(); delayedDestroys.Clear(); sceneOps.Clear(); findCache.Clear();
+            destroyQueue.Clear(); sceneOps.Clear(); findCache.Clear();
             dontDestroy = null; activeScene = null; buildDepth = 0; buildTarget = null; fixedAccumulator = 0f;
             version++;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.Reset(); LayerMask.Reset(); Physics2D.Reset();
@@ -305,7 +304,6 @@ namespace UnityEngine
         }
 
         internal static void QueueDestroy(Object obj) { if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj); }
-        internal static void DestroyLater(Object obj, float t) => delayedDestroys.Add((obj, Time.time + t));
 
         internal static void DestroyNow(Object obj)
         {
@@ -410,7 +408,7 @@ namespace UnityEngine
                         yield return c;
         }
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position = null, Quaternion? rotation = null)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject so)
@@ -441,11 +439,6 @@ namespace UnityEngine
                 parent.children.Add(clone.transform);
                 clone.transform.parentValue = parent;
                 MoveToScene(clone, parent.gameObject.sceneData);
-                if (worldPositionStays)
-                {
-                    clone.transform.position = srcRoot.transform.position;
-                    clone.transform.rotation = srcRoot.transform.rotation;
-                }
             }
             else
             {
@@ -453,8 +446,6 @@ namespace UnityEngine
                 sd?.roots.Add(clone);
                 MoveToScene(clone, sd);
             }
-            if (position.HasValue) clone.transform.position = position.Value;
-            if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             version++;
             Activate(clone);
             return original is GameObject ? clone : map[original];
@@ -571,7 +562,6 @@ namespace UnityEngine
         static void EndOfFrame()
         {
             RunCoroutines(true);
-            foreach (var d in delayedDestroys.Where(d => d.at <= Time.time).ToList()) { delayedDestroys.Remove(d); QueueDestroy(d.obj); }
             while (destroyQueue.Count > 0)
             {
                 var obj = destroyQueue[0];

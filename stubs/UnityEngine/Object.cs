@@ -13,7 +13,6 @@ namespace UnityEngine
         static int nextId = 1;
         [NonSerialized] internal int instanceId = nextId++;
         [NonSerialized] internal bool destroyed;
-        [NonSerialized] internal bool destroyQueued;
         [NonSerialized] string objName = "";
 
         public virtual string name { get => objName; set => objName = value ?? ""; }
@@ -31,11 +30,9 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static void Destroy(Object obj, float t = 0f)
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            if (t > 0f) { Engine.DestroyLater(obj, t); return; }
-            obj.destroyQueued = true;
             Engine.QueueDestroy(obj);
         }
         public static void DontDestroyOnLoad(Object target)
@@ -47,8 +44,8 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => Engine.FindObjectOfType(type);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
