@@ -27,8 +27,8 @@ public static class LoadingScene
         sound.audioClips = Clips(Enum.GetNames(typeof(SoundType)));
         sound.audioClipsGame = Clips(Enum.GetNames(typeof(AudioTypes)));
         sound.audioClipsTire = Clips(Enumerable.Range(1, 9).Select(i => "Tire" + i).ToArray());
-        sound.mainbg = AudioClip.Create("mainbg", 60f);
-        sound.gamebg = AudioClip.Create("gamebg", 60f);
+        sound.mainbg = AudioClip.Create("mainbg");
+        sound.gamebg = AudioClip.Create("gamebg");
 
         var sdk = Kit.Node<SDKManager>("SDKManager", null);
         sdk.DontDes = true;

@@ -15,7 +15,6 @@ namespace UnityEngine
         static bool inFixed;
         public static int frameCount { get; private set; }
         public static float time { get; private set; }
-        public static float fixedTime { get; private set; }
         public static float deltaTime => inFixed ? fixedStep : frameDelta;
         public static float unscaledDeltaTime => FrameTime;
         public static float fixedDeltaTime { get => fixedStep; set => fixedStep = value; }
@@ -27,9 +26,9 @@ namespace UnityEngine
             frameDelta = FrameTime * scale;
             time += frameDelta;
         }
-        internal static void BeginFixed() { inFixed = true; fixedTime += fixedStep; }
+        internal static void BeginFixed() => inFixed = true;
         internal static void EndFixed() => inFixed = false;
-        internal static void Reset() { frameCount = 0; time = fixedTime = frameDelta = 0f; fixedStep = 0.02f; scale = 1f; inFixed = false; }
+        internal static void Reset() { frameCount = 0; time = frameDelta = 0f; fixedStep = 0.02f; scale = 1f; inFixed = false; }
     }
 
     public static class Debug
@@ -38,7 +37,7 @@ namespace UnityEngine
         public static void LogWarning(object message) => Engine.Log.WriteLine("warning: " + message);
         public static void LogError(object message) => Engine.Log.WriteLine("error: " + message);
         public static void LogException(Exception exception) => Engine.Log.WriteLine("exception: " + exception.GetType().Name + ": " + exception.Message
-            + Environment.NewLine + (Environment.GetEnvironmentVariable("STUB_STACK") != null ? exception.StackTrace : exception.StackTrace?.Split('\n').FirstOrDefault()?.Trim()));
+            + Environment.NewLine + exception.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
     }
 
     /// <summary>Preferences in memory; kept in a JSON file (key to value) when <see cref="FilePath"/> is set.</summary>
@@ -98,30 +97,25 @@ namespace UnityEngine
         internal static void Reset() => assets.Clear();
     }
 
-    public enum KeyCode { None = 0, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Escape = 27 }
+    public enum KeyCode { K = 107, L, T = 116, U }
 
     public static class Input
     {
         static bool mouseHeld;
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public static bool multiTouchEnabled { get; set; } = true;
-        public static Vector3 mousePosition { get; set; }
 
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKey(KeyCode key) => keys.Contains(key);
 
         /// <summary>Not a Unity API: a touch goes down (true) or up (false).</summary>
-        public static void SetTouch(bool down)
-        {
-            if (down == mouseHeld) return;
-            mouseHeld = down;
-        }
+        public static void SetTouch(bool down) => mouseHeld = down;
         /// <summary>Not a Unity API: the key is down during the next frame.</summary>
         public static void PressKey(KeyCode key) => keys.Add(key);
 
         internal static void EndFrame() { keys.Clear(); }
-        internal static void Reset() { EndFrame(); mouseHeld = false; mousePosition = Vector3.zero; }
+        internal static void Reset() { EndFrame(); mouseHeld = false; }
     }
 
     public static class Screen
@@ -144,7 +138,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly string[] names = new string[32];
-        static LayerMask() => Reset();
 
         /// <summary>Not a Unity API: gives a layer its name (the project's layer settings).</summary>
         public static void Define(int layer, string name) => names[layer] = name;
@@ -160,7 +153,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             Array.Clear(names, 0, names.Length);
-            names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
         }
     }
 
@@ -181,8 +173,7 @@ namespace UnityEngine
     /// <summary>A sound with a name and no samples.</summary>
     public class AudioClip : Object
     {
-        public float length { get; set; }
-        public static AudioClip Create(string name, float length = 1f) => new AudioClip { name = name, length = length };
+        public static AudioClip Create(string name) => new AudioClip { name = name };
     }
 
     public static class Gizmos
