@@ -540,9 +540,9 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
             invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        internal static void CancelInvoke(MonoBehaviour owner)
         {
-            foreach (var i in invokes) if (i.owner == owner && (method == null || i.method == method)) i.cancelled = true;
+            foreach (var i in invokes) if (i.owner == owner) i.cancelled = true;
         }
 
         static void RunInvokes()
