@@ -31,12 +31,10 @@ namespace UnityEngine
         static readonly List<SceneData> scenes = new List<SceneData>();
         static SceneData dontDestroy;
         static SceneData activeScene;
-        static int sceneHandles;
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<(Object obj, float at)> delayedDestroys = new List<(Object, float)>();
         static readonly List<SceneOp> sceneOps = new List<SceneOp>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<Type, Component> findCache = new Dictionary<Type, Component>();
@@ -72,7 +70,7 @@ namespace UnityEngine
         {
             foreach (var sd in LoadedScenes().ToList()) foreach (var root in sd.roots) MarkDestroyed(root);
             sceneBuilders.Clear(); scenes.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear();
-            destroyQueue.Clear(); delayedDestroys.Clear(); sceneOps.Clear(); findCache.Clear();
+            destroyQueue.Clear(); sceneOps.Clear(); findCache.Clear();
             dontDestroy = null; activeScene = null; buildDepth = 0; buildTarget = null; fixedAccumulator = 0f;
             version++;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.Reset(); LayerMask.Reset(); Physics2D.Reset();
@@ -194,7 +192,7 @@ namespace UnityEngine
                     else Debug.LogError("Scene to unload is invalid: " + next.name);
                 }
                 else LoadNow(next);
-                if (next.op != null) { next.op.progressValue = 1f; next.op.done = true; }
+                if (next.op != null) next.op.progressValue = 1f;
             }
         }
 
@@ -204,7 +202,7 @@ namespace UnityEngine
             if (index < 0 || index >= sceneBuilders.Count) { Debug.LogError("Scene '" + op.name + "' couldn't be loaded: it is not registered"); return; }
             if (op.mode == LoadSceneMode.Single) foreach (var old in scenes.ToList()) UnloadNow(old);
             var sd = new SceneData { name = sceneBuilders[index].name, buildIndex = index };
-            sd.handle = new Scene(++sceneHandles, sd);
+            sd.handle = new Scene(sd);
             scenes.Add(sd);
             if (op.mode == LoadSceneMode.Single || activeScene == null) activeScene = sd;
             var saved = buildTarget;
@@ -227,7 +225,7 @@ namespace UnityEngine
         internal static void MoveToDontDestroy(GameObject root)
         {
             if (root.transform.parent != null) return;
-            if (dontDestroy == null) { dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 }; dontDestroy.handle = new Scene(++sceneHandles, dontDestroy); }
+            if (dontDestroy == null) { dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 }; dontDestroy.handle = new Scene(dontDestroy); }
             root.sceneData?.roots.Remove(root);
             dontDestroy.roots.Add(root);
             MoveToScene(root, dontDestroy);
@@ -306,7 +304,6 @@ namespace UnityEngine
         }
 
         internal static void QueueDestroy(Object obj) { if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj); }
-        internal static void DestroyLater(Object obj, float t) => delayedDestroys.Add((obj, Time.time + t));
 
         internal static void DestroyNow(Object obj)
         {
@@ -411,7 +408,7 @@ namespace UnityEngine
                         yield return c;
         }
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position = null, Quaternion? rotation = null)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject so)
@@ -442,11 +439,6 @@ namespace UnityEngine
                 parent.children.Add(clone.transform);
                 clone.transform.parentValue = parent;
                 MoveToScene(clone, parent.gameObject.sceneData);
-                if (worldPositionStays)
-                {
-                    clone.transform.position = srcRoot.transform.position;
-                    clone.transform.rotation = srcRoot.transform.rotation;
-                }
             }
             else
             {
@@ -454,8 +446,6 @@ namespace UnityEngine
                 sd?.roots.Add(clone);
                 MoveToScene(clone, sd);
             }
-            if (position.HasValue) clone.transform.position = position.Value;
-            if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             version++;
             Activate(clone);
             return original is GameObject ? clone : map[original];
@@ -519,29 +509,15 @@ namespace UnityEngine
             co.waitingFor = null;
             co.resumeAt = 0f;
             co.lastFrame = Time.frameCount;
-            while (!co.done)
+            bool moved;
+            try { moved = co.root.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); co.done = true; return; }
+            if (co.done) return;
+            if (!moved) { co.done = true; return; }
+            switch (co.root.Current)
             {
-                var top = co.stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); co.done = true; return; }
-                if (co.done) return;
-                if (!moved)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0) { co.done = true; return; }
-                    continue;
-                }
-                switch (top.Current)
-                {
-                    case IEnumerator nested: co.stack.Push(nested); continue;
-                    case WaitForSeconds w: co.resumeAt = Time.time + w.seconds; co.realtime = false; return;
-                    case WaitForSecondsRealtime w: co.resumeAt = Time.unscaledTime + w.seconds; co.realtime = true; return;
-                    case WaitForEndOfFrame _: co.waitingFor = top.Current; return;
-                    case Coroutine other: if (!other.done) co.waitingFor = other; else continue; return;
-                    case AsyncOperation op: if (!op.isDone) co.waitingFor = op; return;
-                    default: return;
-                }
+                case WaitForSeconds w: co.resumeAt = Time.time + w.seconds; return;
+                case WaitForEndOfFrame _: co.waitingFor = co.root.Current; return;
             }
         }
 
@@ -555,9 +531,7 @@ namespace UnityEngine
                 if (!endOfFrame)
                 {
                     if (co.lastFrame == Time.frameCount) continue;
-                    if (co.waitingFor is Coroutine other && !other.done) continue;
-                    if (co.waitingFor is AsyncOperation op && !op.isDone) continue;
-                    if (co.resumeAt > (co.realtime ? Time.unscaledTime : Time.time)) continue;
+                    if (co.resumeAt > Time.time) continue;
                 }
                 Advance(co);
             }
@@ -566,9 +540,9 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
             invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        internal static void CancelInvoke(MonoBehaviour owner)
         {
-            foreach (var i in invokes) if (i.owner == owner && (method == null || i.method == method)) i.cancelled = true;
+            foreach (var i in invokes) if (i.owner == owner) i.cancelled = true;
         }
 
         static void RunInvokes()
@@ -588,7 +562,6 @@ namespace UnityEngine
         static void EndOfFrame()
         {
             RunCoroutines(true);
-            foreach (var d in delayedDestroys.Where(d => d.at <= Time.time).ToList()) { delayedDestroys.Remove(d); QueueDestroy(d.obj); }
             while (destroyQueue.Count > 0)
             {
                 var obj = destroyQueue[0];
