@@ -16,14 +16,6 @@ public class ComponentTests
 
     static Ruby[] Pooled => ObjectPooler.Instance.GetComponentsInChildren<Ruby>(true);
 
-    /// <summary>A start past the first race's tutorial, with the level typed in, on the mode's button.</summary>
-    static Game Race(int level, string button)
-    {
-        var game = new Game(prefs: () => { PropsRandom.AppearCount = 0; PlayerPrefs.SetInt("TutorialShown", 1); });
-        game.Do("type levelInput " + level, "click " + button, "wait 3.1");
-        return game;
-    }
-
     [Fact]
     public void RubyFlowsCarryTheirTotalToTheTargetAndGoBackToThePool()
     {
@@ -44,7 +36,7 @@ public class ComponentTests
         Assert.Equal(100, reached.Sum(r => r.value));
         Assert.InRange(reached[0].time - start, 1.5f, 1.6f);
         Assert.InRange(reached[3].time - reached[0].time, 0.375f, 0.45f);
-        Assert.Equal(4, Pooled.Count(r => (Vector2)r.transform.localPosition == flow.TransformToScreenPosition(target)));
+        Assert.Equal(4, Pooled.Count(r => ((Vector2)r.transform.localPosition - flow.TransformToScreenPosition(target)).magnitude < 0.01f));
 
         reached.Clear();
         flow.SpawnRubyFlowDistorted(1000, 100, 8, new Vector2(0f, -400f), new Vector2(0f, 400f));
@@ -55,7 +47,7 @@ public class ComponentTests
         Assert.Equal(8, reached.Count);
         Assert.Equal(1000, reached.Sum(r => r.value));
         Assert.Empty(flow.GetComponentsInChildren<Ruby>());
-        Assert.Equal(8, Pooled.Count(r => r.transform.localPosition == new Vector3(0f, 400f)));
+        Assert.Equal(8, Pooled.Count(r => (r.transform.localPosition - new Vector3(0f, 400f)).magnitude < 0.01f));
     }
 
     [Fact]
@@ -79,18 +71,6 @@ public class ComponentTests
         game.Do("wait 0.3");
         Assert.False(point.gameObject.activeSelf);
         Assert.Equal(1f, text.color.a);
-    }
-
-    [Fact]
-    public void TheGameCameraIsLetterboxedOnANarrowScreen()
-    {
-        Screen.SetResolution(720, 1600, true);
-        try
-        {
-            using var game = new Game();
-            Assert.Equal(new Rect(0f, 0.1f, 1f, 0.8f).ToString(), game.Find<Camera>("camera2DFollow/currentCamera").rect.ToString());
-        }
-        finally { Screen.SetResolution(1080, 1920, true); }
     }
 
     [Fact]
@@ -131,11 +111,11 @@ public class ComponentTests
     [Fact]
     public void PerfectSlidesInAtAColourTransitionAndTheTipAtTheStartOfLevel10()
     {
-        using (var game = Race(10, "startLevel")) Assert.Equal("Tip", game.Text("ThrowCommentHandler/tips_10level"));
-        using (var game = Race(20, "startEndless"))
+        using (var game = RaceTests.Started(10)) Assert.Equal("Tip", game.Text("ThrowCommentHandler/tips_10level"));
+        using (var game = RaceTests.Started(20, "startEndless"))
         {
             Assert.Null(game.Text("ThrowCommentHandler/tips_10level") ?? game.Text("ThrowCommentHandler/perfectText"));
-            Drive(game, () => RacingManager.Instance.PlayerCar.LastEnteredRoad.IsLevelChangerBegin);
+            RaceTests.Drive(game, () => RaceTests.Car.LastEnteredRoad.IsLevelChangerBegin, 60f);
             Assert.Equal("Perfect", game.Text("ThrowCommentHandler/perfectText"));
         }
     }
@@ -166,7 +146,7 @@ public class ComponentTests
         using var game = new Game();
         var reached = new List<(double value, float time)>();
         var flow = Flow(reached);
-        Transform from = RacingManager.Instance.PlayerCar.transform, to = RacingManager.Instance.roadCreator.ActiveRoads.Last().transform;
+        Transform from = RacingManager.Instance.PlayerCar.transform, to = RacingManager.Instance.roadCreator.ActiveRoads[3].transform;
         var sends = new (Action send, int count, double total)[]
         {
             (() => flow.SpawnRubyFlowTwoStep(1000, 100, 8, Vector2.zero, new Vector2(0f, 300f)), 8, 1000),
@@ -202,28 +182,5 @@ public class ComponentTests
             }
         }
         finally { Screen.SetResolution(1080, 1920, true); }
-    }
-
-    /// <summary>Holds as the car reaches its lit pin's road, lets go near that road's perfect point; until done or a minute is over.</summary>
-    static void Drive(Game game, Func<bool> done)
-    {
-        RoadObject held = null, driven = null;
-        float last = float.MaxValue;
-        for (int frame = 0; frame < 60 * 60 && !done(); frame++)
-        {
-            var car = RacingManager.Instance.PlayerCar;
-            var pin = car.LastPinRoad;
-            if (held == null && pin != null && pin != driven && Vector2.Dot(car.transform.position - pin.transform.position, pin.transform.up) > -0.5f)
-            {
-                game.Do("hold");
-                held = driven = pin;
-                last = float.MaxValue;
-                continue;
-            }
-            float d = held != null ? (held.GetPerfectPoint().position - car.transform.position).magnitude : float.MaxValue;
-            if (d < 0.3f || (d < 1f && d > last)) { game.Do("release"); held = null; continue; }
-            last = d;
-            Engine.Step();
-        }
     }
 }

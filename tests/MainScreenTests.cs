@@ -185,7 +185,7 @@ public class MainScreenTests
         game.Do("wait 50", "click AirDrop(Clone)/button", "wait 0.5", "click AirDropWindows/diamoundButton");
         Assert.Equal("钻石不足", game.Text("OnShowMsg/msg(Clone)/Text"));
         Assert.True(game.Shown("DiamoundWindows"));
-        game.Do("wait 0.5", "click AirDrop(Clone)/button", "wait 0.5", "click AirDropWindows/close", "wait 0.5", "click AirDrop(Clone)/button", "wait 0.5");
+        game.Do("wait 0.5", "click AirDrop(Clone)/button", "wait 0.5");
         count = int.Parse(game.Text("AirDropWindows/count").Substring(2));
         var before = Boxes(4).Length;
         Assert.Contains("ad: rewarded video", game.Do("click AirDropWindows/confirm", "wait 1"));

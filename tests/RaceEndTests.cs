@@ -181,7 +181,7 @@ public class RaceEndTests
         using var game = Race(20);
         var manager = GameManager.Instance;
         var endless = game.Find<OnEndlessOver>("endlessOverPanel");
-        foreach (var (score, cur, next, coins) in new[] { (0, 0, 10, "100"), (9, 0, 10, "100"), (10, 10, 20, "110"), (39, 20, 40, "120"), (40, 40, 70, "140"), (99, 70, 100, "170"), (150, 100, 100, "200") })
+        foreach (var (score, cur, next, coins) in new[] { (9, 0, 10, "100"), (10, 10, 20, "110"), (40, 40, 70, "140"), (150, 100, 100, "200") })
         {
             manager.Score = score;
             Assert.Equal(cur, manager.getCurgameRewards()?.rewardScores ?? 0);

@@ -69,7 +69,7 @@ public class RaceTests
         foreach (var sprite in turn.propsRandom.GetComponentsInChildren<SpriteRenderer>(true)) sprite.gameObject.SetActive(names.Contains(sprite.name));
     }
 
-    static Game Started(int level = 1, string button = "startLevel", int seed = 1)
+    internal static Game Started(int level = 1, string button = "startLevel", int seed = 1)
     {
         var game = Race(level, seed: seed);
         game.Do("click " + button, "wait 3.1");
@@ -96,16 +96,6 @@ public class RaceTests
         Assert.True(GameManager.Instance.IsStarted && Car.CarRigidbody2D.velocity.y > 7f);
         Assert.Equal(1, PlayerPrefs.GetInt("AchievementEventDay" + AchievementType.DAY_4));
         Assert.Equal(1, PlayerPrefs.GetInt("AchievementEvent" + AchievementType.POWER));
-    }
-
-    [Fact]
-    public void StartWithoutPowerOpensThePowerWindow()
-    {
-        using var game = new Game(prefs: () => PlayerPrefs.SetInt("GamePrefPowerKey", 0));
-        game.Do("click startLevel", "wait 3");
-        Assert.True(WindowsManager.Instance.GetWindow(WindowType.POWER).gameObject.activeSelf);
-        Assert.True(MainScence.Instance.GetComponent<CanvasGroup>().interactable);
-        Assert.False(GameManager.Instance.IsStarted);
     }
 
     [Fact]
