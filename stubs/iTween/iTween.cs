@@ -15,11 +15,11 @@ namespace GarnoNo
         /// <summary>iTween's eases that the game uses, with iTween's numbers (0, an unset field, is easeInQuad).</summary>
         public enum EaseType
         {
-            easeInQuad = 0, easeOutQuad = 1, easeInOutCubic = 5, easeInOutQuart = 8, easeInSine = 12, easeOutSine = 13,
+            easeInQuad = 0, easeInOutCubic = 5, easeInOutQuart = 8, easeInSine = 12, easeOutSine = 13,
             easeInOutSine = 14, easeOutExpo = 16, easeInCirc = 18, easeOutCirc = 19, linear = 21, easeOutBack = 27, easeOutElastic = 30,
         }
 
-        public enum LoopType { none, loop, pingPong }
+        public enum LoopType { none, pingPong }
 
         enum Kind { Value, Scale, Move }
 
@@ -78,7 +78,7 @@ namespace GarnoNo
             return table;
         }
 
-        /// <summary>Sends onupdate with a float, Vector2, Vector3, Color or Rect going from "from" to "to" (linear unless an easetype is given).</summary>
+        /// <summary>Sends onupdate with a float, Vector2 or Color going from "from" to "to" (linear unless an easetype is given).</summary>
         public static void ValueTo(GameObject target, Hashtable args)
         {
             args = CleanArgs(args);
@@ -88,7 +88,7 @@ namespace GarnoNo
                 return;
             }
             var from = args["from"];
-            if (!(from is float || from is Vector2 || from is Vector3 || from is Color || from is Rect))
+            if (!(from is float || from is Vector2 || from is Color))
             {
                 Debug.LogError("iTween Error: ValueTo() only works with interpolating Vector3s, Vector2s, floats, ints, Rects and Colors!");
                 return;
@@ -96,10 +96,10 @@ namespace GarnoNo
             Launch(new iTween(target, Kind.Value, args, EaseType.linear));
         }
 
-        /// <summary>Tweens localScale to "scale" (a Vector3 or a Transform's scale) or to x, y, z (missing axes keep their value).</summary>
+        /// <summary>Tweens localScale to "scale" (a Vector3) or to x, y, z (missing axes keep their value).</summary>
         public static void ScaleTo(GameObject target, Hashtable args) => Launch(new iTween(target, Kind.Scale, CleanArgs(args), EaseType.easeOutExpo));
 
-        /// <summary>Tweens position (localPosition with islocal) to "position" or to x, y, z (missing axes keep their value).</summary>
+        /// <summary>Tweens position (localPosition with islocal) to x, y, z (missing axes keep their value).</summary>
         public static void MoveTo(GameObject target, Hashtable args) => Launch(new iTween(target, Kind.Move, CleanArgs(args), EaseType.easeOutExpo));
 
         /// <summary>Ends every tween on the object, without callbacks.</summary>
@@ -216,8 +216,7 @@ namespace GarnoNo
                     Vector3 start = tr.localScale, end = start;
                     if (args.Contains("scale"))
                     {
-                        if (args["scale"] is Transform st) end = st.localScale;
-                        else if (args["scale"] is Vector3 sv) end = sv;
+                        if (args["scale"] is Vector3 sv) end = sv;
                     }
                     else ReadAxes(ref end);
                     values = new object[] { start, end };
@@ -226,12 +225,7 @@ namespace GarnoNo
                 case Kind.Move:
                 {
                     Vector3 start = isLocal ? tr.localPosition : tr.position, end = start;
-                    if (args.Contains("position"))
-                    {
-                        if (args["position"] is Transform pt) end = isLocal ? pt.localPosition : pt.position;
-                        else if (args["position"] is Vector3 pv) end = pv;
-                    }
-                    else ReadAxes(ref end);
+                    ReadAxes(ref end);
                     values = new object[] { start, end };
                     break;
                 }
@@ -264,11 +258,10 @@ namespace GarnoNo
             CallBack("oncomplete");
         }
 
-        /// <summary>loop: back to the start; pingPong: turn round. Each leg ends with oncomplete, as iTween does; the tween never ends.</summary>
+        /// <summary>pingPong: turn round. Each leg ends with oncomplete, as iTween does; the tween never ends.</summary>
         void TweenLoop()
         {
-            if (loopType == LoopType.loop) { percentage = 0f; runningTime = 0f; Apply(); }
-            else reverse = !reverse;
+            reverse = !reverse;
             runningTime = 0f;
             loop = true;
             if (delay > 0f) { waiting = true; delayLeft = delay; }
@@ -304,9 +297,7 @@ namespace GarnoNo
             {
                 case float f: return Ease(f, Convert.ToSingle(to), p);
                 case Vector2 a: { var b = (Vector2)to; return new Vector2(Ease(a.x, b.x, p), Ease(a.y, b.y, p)); }
-                case Vector3 a: return Lerp(a, (Vector3)to, p);
                 case Color a: { var b = (Color)to; return new Color(Ease(a.r, b.r, p), Ease(a.g, b.g, p), Ease(a.b, b.b, p), Ease(a.a, b.a, p)); }
-                case Rect a: { var b = (Rect)to; return new Rect(Ease(a.x, b.x, p), Ease(a.y, b.y, p), Ease(a.width, b.width, p), Ease(a.height, b.height, p)); }
             }
             return to;
         }
@@ -328,7 +319,6 @@ namespace GarnoNo
             switch (easeType)
             {
                 case EaseType.easeInQuad: end -= start; return end * value * value + start;
-                case EaseType.easeOutQuad: end -= start; return -end * value * (value - 2) + start;
                 case EaseType.easeInOutCubic:
                     value /= .5f; end -= start;
                     if (value < 1) return end * 0.5f * value * value * value + start;
@@ -355,11 +345,9 @@ namespace GarnoNo
                 case EaseType.easeOutElastic:
                 {
                     end -= start;
-                    float d = 1f, p = d * .3f, s, a = 0;
+                    float d = 1f, p = d * .3f, s = p * 0.25f, a = end;
                     if (value == 0) return start;
                     if ((value /= d) == 1) return start + end;
-                    if (a == 0f || a < Mathf.Abs(end)) { a = end; s = p * 0.25f; }
-                    else s = p / (2 * Mathf.PI) * Mathf.Asin(end / a);
                     return a * Mathf.Pow(2, -10 * value) * Mathf.Sin((value * d - s) * (2 * Mathf.PI) / p) + end + start;
                 }
                 default: return Mathf.Lerp(start, end, value); // linear
