@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
     /// <summary>The eases the game asks for, with DOTween's numbers.</summary>
-    public enum Ease { Linear = 1, OutQuad = 6, InOutQuad = 7, InOutCubic = 10, InQuint = 14, OutQuint = 15, InCirc = 20 }
+    public enum Ease { OutQuad = 6, InOutQuad = 7, InOutCubic = 10, InQuint = 14, OutQuint = 15, InCirc = 20 }
 
     public delegate void TweenCallback();
 
@@ -29,7 +29,16 @@ namespace DG.Tweening
             Engine.Resetting += () => active.Clear();
         }
 
-        internal static T Launch<T>(T t) where T : Tween { active.Add(t); return t; }
+        /// <summary>A tween of target: start() is read at its first update, then set(start, eased fraction) each frame.</summary>
+        internal static Tweener Launch<T>(UnityEngine.Object target, float duration, Func<T> start, Action<T, float> set)
+        {
+            var t = new ValueTweener { target = target, duration = duration };
+            T from = default;
+            t.startup = () => from = start();
+            t.apply = f => set(from, f);
+            active.Add(t);
+            return t;
+        }
 
         /// <summary>DOTween's update: start values are taken at a tween's first update; scaled time; complete, callback, kill.</summary>
         static void UpdateAll()
@@ -69,7 +78,6 @@ namespace DG.Tweening
             if (duration <= 0f) return 1f;
             switch (ease)
             {
-                case Ease.Linear: return time / duration;
                 case Ease.InOutQuad:
                     if ((time /= duration * 0.5f) < 1) return 0.5f * time * time;
                     return -0.5f * ((--time) * (time - 2) - 1);
@@ -96,44 +104,20 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-        {
-            var t = new ValueTweener { target = target, duration = duration };
-            Vector3 start = default;
-            t.startup = () => start = target.localScale;
-            t.apply = f => target.localScale = new Vector3(start.x + (endValue.x - start.x) * f, start.y + (endValue.y - start.y) * f, start.z + (endValue.z - start.z) * f);
-            return Tween.Launch(t);
-        }
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) => Tween.Launch(target, duration, () => target.localScale,
+            (start, f) => target.localScale = new Vector3(start.x + (endValue.x - start.x) * f, start.y + (endValue.y - start.y) * f, start.z + (endValue.z - start.z) * f));
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
-        {
-            var t = new ValueTweener { target = target, duration = duration };
-            float start = 0f;
-            t.startup = () => start = target.localPosition.y;
-            t.apply = f => { var p = target.localPosition; p.y = start + (endValue - start) * f; target.localPosition = p; };
-            return Tween.Launch(t);
-        }
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration) => Tween.Launch(target, duration, () => target.localPosition.y,
+            (start, f) => { var p = target.localPosition; p.y = start + (endValue - start) * f; target.localPosition = p; });
     }
 
     public static class DOTweenModuleUI
     {
         /// <summary>Fades the alpha of an Image, a Text or any Graphic (its r, g, b stay as they are at each step).</summary>
-        public static Tweener DOFade(this Graphic target, float endValue, float duration)
-        {
-            var t = new ValueTweener { target = target, duration = duration };
-            float start = 0f;
-            t.startup = () => start = target.color.a;
-            t.apply = f => { var c = target.color; c.a = start + (endValue - start) * f; target.color = c; };
-            return Tween.Launch(t);
-        }
+        public static Tweener DOFade(this Graphic target, float endValue, float duration) => Tween.Launch(target, duration, () => target.color.a,
+            (start, f) => { var c = target.color; c.a = start + (endValue - start) * f; target.color = c; });
 
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
-        {
-            var t = new ValueTweener { target = target, duration = duration };
-            float start = 0f;
-            t.startup = () => start = target.alpha;
-            t.apply = f => target.alpha = start + (endValue - start) * f;
-            return Tween.Launch(t);
-        }
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) => Tween.Launch(target, duration, () => target.alpha,
+            (start, f) => target.alpha = start + (endValue - start) * f);
     }
 }

@@ -10,8 +10,8 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        /// <summary>The camera of the canvas pressed (null for a screen-space overlay canvas); settable here.</summary>
-        public Camera pressEventCamera { get; set; }
+        /// <summary>The camera of the canvas pressed: null, as for a screen-space overlay canvas.</summary>
+        public Camera pressEventCamera { get; }
         public RaycastResult pointerCurrentRaycast { get; set; }
     }
 

@@ -5,22 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>Sorting layer ids as Unity keeps them: "Default" is 0, other names a fixed id derived from the name.</summary>
-    internal static class SortingLayers
-    {
-        static readonly Dictionary<int, string> names = new Dictionary<int, string> { [0] = "Default" };
-        internal static int IdOf(string name)
-        {
-            if (string.IsNullOrEmpty(name) || name == "Default") return 0;
-            uint h = 2166136261;
-            foreach (char c in name) h = (h ^ c) * 16777619;
-            int id = (int)(h & 0x7fffffff) | 1;
-            lock (names) names[id] = name;
-            return id;
-        }
-        internal static string NameOf(int id) { lock (names) return names.TryGetValue(id, out var n) ? n : "Default"; }
-    }
-
     public class Renderer : Component
     {
         bool enabledValue = true;
@@ -207,7 +191,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>An orthographic camera: keeps its settings and converts between world, viewport and screen points.</summary>
+    /// <summary>An orthographic camera: keeps its settings and converts world points to viewport and screen points.</summary>
     public class Camera : Behaviour
     {
         float orthographicSizeValue = 5f;
@@ -237,16 +221,6 @@ namespace UnityEngine
             var v = WorldToViewportPoint(position);
             var r = PixelRect;
             return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            var r = PixelRect;
-            float vx = r.width != 0f ? (position.x - r.x) / r.width : 0.5f;
-            float vy = r.height != 0f ? (position.y - r.y) / r.height : 0.5f;
-            float h = 2f * orthographicSizeValue, w = h * Aspect;
-            var local = new Vector3((vx - 0.5f) * w, (vy - 0.5f) * h, position.z);
-            return transform.position + transform.rotation * local;
         }
     }
 

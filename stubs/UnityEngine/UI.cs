@@ -17,12 +17,10 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        Sprite spriteValue, overrideSpriteValue;
+        Sprite overrideSpriteValue;
         float fillAmountValue = 1f;
 
-        public Sprite sprite { get => spriteValue; set => spriteValue = value; }
-        /// <summary>The sprite shown: the override when set, else sprite.</summary>
-        public Sprite overrideSprite { get => overrideSpriteValue != null ? overrideSpriteValue : spriteValue; set => overrideSpriteValue = value; }
+        public Sprite overrideSprite { get => overrideSpriteValue; set => overrideSpriteValue = value; }
         public float fillAmount { get => fillAmountValue; set => fillAmountValue = Mathf.Clamp01(value); }
     }
 
@@ -38,17 +36,14 @@ namespace UnityEngine.UI
 
         public bool interactable { get => interactableValue; set => interactableValue = value; }
 
-        /// <summary>Interactable, and no CanvasGroup above (up to one that ignores its parents) forbids it.</summary>
+        /// <summary>Interactable, and no CanvasGroup above forbids it.</summary>
         public virtual bool IsInteractable() => interactableValue && ParentGroupAllowsInteraction();
 
         bool ParentGroupAllowsInteraction()
         {
             for (var t = transform; t != null; t = t.parent)
                 foreach (var g in t.gameObject.GetComponents<CanvasGroup>())
-                {
                     if (g.enabled && !g.interactable) return false;
-                    if (g.ignoreParentGroups) return true;
-                }
             return true;
         }
     }
@@ -74,21 +69,18 @@ namespace UnityEngine.UI
 
     [RequireComponent(typeof(RectTransform))]
     /// <summary>Dragging moves the content by the pointer's movement (no inertia, no elasticity).</summary>
-    public class ScrollRect : Behaviour, UnityEngine.EventSystems.IBeginDragHandler, UnityEngine.EventSystems.IDragHandler, UnityEngine.EventSystems.IEndDragHandler
+    public class ScrollRect : Behaviour, UnityEngine.EventSystems.IDragHandler
     {
         RectTransform contentValue;
         public RectTransform content { get => contentValue; set => contentValue = value; }
-        public bool horizontal = true;
         public bool vertical = true;
 
-        public void OnBeginDrag(UnityEngine.EventSystems.PointerEventData eventData) { }
         public void OnDrag(UnityEngine.EventSystems.PointerEventData eventData)
         {
             if (contentValue == null) return;
             var p = contentValue.localPosition;
-            contentValue.localPosition = new Vector3(p.x + (horizontal ? eventData.delta.x : 0f), p.y + (vertical ? eventData.delta.y : 0f), p.z);
+            contentValue.localPosition = new Vector3(p.x + eventData.delta.x, p.y + (vertical ? eventData.delta.y : 0f), p.z);
         }
-        public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData) { }
     }
 }
 
@@ -97,44 +89,32 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        string sortingLayerNameValue = "Default";
-        int sortingOrderValue;
+        int sortingLayerIDValue, sortingOrderValue;
 
-        public int sortingLayerID { get => SortingLayers.IdOf(sortingLayerNameValue); set => sortingLayerNameValue = SortingLayers.NameOf(value); }
+        public int sortingLayerID { get => sortingLayerIDValue; set => sortingLayerIDValue = value; }
         public int sortingOrder { get => sortingOrderValue; set => sortingOrderValue = value; }
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         float alphaValue = 1f;
-        bool interactableValue = true, blocksRaycastsValue = true, ignoreParentGroupsValue;
+        bool interactableValue = true, blocksRaycastsValue = true;
 
         public float alpha { get => alphaValue; set => alphaValue = value; }
         public bool interactable { get => interactableValue; set => interactableValue = value; }
         public bool blocksRaycasts { get => blocksRaycastsValue; set => blocksRaycastsValue = value; }
-        public bool ignoreParentGroups { get => ignoreParentGroupsValue; set => ignoreParentGroupsValue = value; }
     }
 
     public static class RectTransformUtility
     {
         /// <summary>
-        /// Where the ray through a screen point meets the rect's plane: for a screen-space overlay canvas (no camera) the
-        /// ray runs along +z from the screen point; with a camera, from the camera's screen point along its forward.
+        /// Where the ray through a screen point meets the rect's plane: as for a screen-space overlay canvas (the game passes
+        /// no camera) the ray runs along +z from the screen point.
         /// </summary>
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
             worldPoint = Vector2.zero;
-            Vector3 origin, direction;
-            if (cam != null)
-            {
-                origin = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
-                direction = cam.transform.forward;
-            }
-            else
-            {
-                origin = new Vector3(screenPoint.x, screenPoint.y, -100f);
-                direction = Vector3.forward;
-            }
+            Vector3 origin = new Vector3(screenPoint.x, screenPoint.y, -100f), direction = Vector3.forward;
             var normal = rect.rotation * Vector3.back;
             float along = Vector3.Dot(direction, normal);
             if (Math.Abs(along) < 1e-6f) return false;
