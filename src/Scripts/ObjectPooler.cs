@@ -43,16 +43,11 @@ namespace GarnoNo
         }
 
         /// <summary>
-        /// An inactive copy of the item pooled under key, activated and Init-ed; named name unless it is empty.
+        /// An inactive copy of the item pooled under key, activated and Init-ed.
         /// </summary>
         public PoolableObject GetPooledObject(string key, string name)
         {
-            PoolableObject obj = HandOut(item => item.Key == key);
-            if (obj != null && !string.IsNullOrEmpty(name))
-            {
-                obj.name = name;
-            }
-            return obj;
+            return HandOut(item => item.Key == key);
         }
 
         private PoolableObject HandOut(System.Func<ObjectPoolItem, bool> isItem)

@@ -5,16 +5,14 @@ namespace AdNetwork
 {
     public static class Ads
     {
-        public static void ShowInterstitial(int placementId, Action onClosed)
+        public static void ShowInterstitial(int placementId)
         {
             UnityEngine.Debug.Log("ad: interstitial " + placementId);
-            onClosed?.Invoke();
         }
 
-        public static void ShowFullScreenVideo(int placementId, Action onFinished)
+        public static void ShowFullScreenVideo(int placementId)
         {
             UnityEngine.Debug.Log("ad: full-screen video " + placementId);
-            onFinished?.Invoke();
         }
 
         /// <summary>The video is watched to its end, then onWatched is called.</summary>

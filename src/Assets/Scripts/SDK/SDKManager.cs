@@ -23,17 +23,12 @@ public class SDKManager : Singleton<SDKManager>
         switch (type)
         {
             case AdType.ShowInterstitialAd:
-                Ads.ShowInterstitial(id, () => onAdClosed(onSuccess, onClose));
+                Ads.ShowInterstitial(id);
                 break;
             case AdType.ShowFullScreenVideo:
-                Ads.ShowFullScreenVideo(id, () => onAdClosed(onSuccess, onClose));
+                Ads.ShowFullScreenVideo(id);
                 break;
         }
-    }
-    void onAdClosed(Action onSuccess, Action onClose)
-    {
-        if (onSuccess != null) onSuccess();
-        if (onClose != null) onClose();
     }
     /// <summary>
     /// 激励视频: 看完后回调奖励
