@@ -380,12 +380,10 @@ namespace UnityEngine
             return null;
         }
 
-        internal static void SendMessage(GameObject go, string name, object arg, bool requireReceiver)
+        internal static void SendMessage(GameObject go, string name, object arg)
         {
-            bool received = false;
             foreach (var c in go.components.ToList())
-                if (c is MonoBehaviour mb && !mb.destroyed && Call(mb, name, arg)) received = true;
-            if (!received && requireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
+                if (c is MonoBehaviour mb && !mb.destroyed) Call(mb, name, arg);
         }
         #endregion
 

@@ -176,7 +176,7 @@ namespace UnityEngine
                 p.elapsed += step;
                 if (p.elapsed + 1e-4f < p.time) continue;
                 pending.Remove(p);
-                Engine.SendMessage(go, p.function, null, false);
+                Engine.SendMessage(go, p.function, null);
             }
         }
     }

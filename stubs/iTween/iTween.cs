@@ -309,7 +309,7 @@ namespace GarnoNo
             var target = args[type + "target"] as GameObject ?? go;
             if (target == null) return;
             object param = type == "onupdate" && kind == Kind.Value ? updateValue : args[type + "params"];
-            Engine.SendMessage(target, method, param, false);
+            Engine.SendMessage(target, method, param);
         }
         #endregion
 
