@@ -48,8 +48,8 @@ public static class Launcher
             Engine.Step();
             if (SceneManager.GetActiveScene().name == "MainScene" && gameLoaded) break;
         }
-        if (loading is not null && progress != null && loading.loadingSlider.text + " " + loading.loadingDetail.text != printed)
-            progress.WriteLine(loading.loadingSlider.text + " " + loading.loadingDetail.text);
+        var last = loading is null ? null : loading.loadingSlider.text + " " + loading.loadingDetail.text;
+        if (last != null && progress != null && last != printed) progress.WriteLine(last);
         // a window shown from a Start starts on the frame after
         Engine.Step();
         Engine.Step();

@@ -36,7 +36,7 @@ public class ComponentTests
         Assert.Equal(100, reached.Sum(r => r.value));
         Assert.InRange(reached[0].time - start, 1.5f, 1.6f);
         Assert.InRange(reached[3].time - reached[0].time, 0.375f, 0.45f);
-        Assert.Equal(4, Pooled.Count(r => ((Vector2)r.transform.localPosition - flow.TransformToScreenPosition(target)).magnitude < 0.01f));
+        Assert.Equal(4, Pooled.Count(r => ((Vector2)r.transform.localPosition - flow.TransformToScreenPosition(target)).magnitude < Vector3.kEpsilon));
 
         reached.Clear();
         flow.SpawnRubyFlowDistorted(1000, 100, 8, new Vector2(0f, -400f), new Vector2(0f, 400f));
@@ -47,7 +47,7 @@ public class ComponentTests
         Assert.Equal(8, reached.Count);
         Assert.Equal(1000, reached.Sum(r => r.value));
         Assert.Empty(flow.GetComponentsInChildren<Ruby>());
-        Assert.Equal(8, Pooled.Count(r => (r.transform.localPosition - new Vector3(0f, 400f)).magnitude < 0.01f));
+        Assert.Equal(8, Pooled.Count(r => (r.transform.localPosition - new Vector3(0f, 400f)).magnitude < Vector3.kEpsilon));
     }
 
     [Fact]
