@@ -303,10 +303,8 @@ public class gameReward
     public int rewardScores;
 
     public int rewardCoinMuls;
-    public BigInteger rewardCoins;
-
-    public gameReward() 
+    public BigInteger rewardCoins
     {
-        rewardCoins = (BigInteger)(rewardScores * rewardCoinMuls);
+        get { return (BigInteger)(rewardScores * rewardCoinMuls); }
     }
 }

@@ -33,7 +33,7 @@ public class LevelChangerUIHandler : RGMonoBehaviour {
         RacingManager.Instance.UpdateFeverValues();
     }
     public void TransitionMid() {
-        CurrentColorLevel++;
+        CurrentColorLevel = Mathf.Min(CurrentColorLevel + 1, roadLevels.List.Count - 1);
         if (speedParticle != null) {
             speedParticle.StopEmitting();
         }

@@ -121,7 +121,7 @@ public class RacingManager : Singleton<RacingManager> {
         car.SetPerfectCar();
     }
     public void FeverEnd(Car car) {
-        iTween.StopByName(gameObject, "FeverAlpha");
+        iTween.StopByName(gameObject, "FeverStart");
         IsFeverMode = false;
         iTween.ValueTo(gameObject, iTween.Hash("name", "FeverEnd", "from", feverDial, "to", 0f, "time", 0.5f,
             "easetype", iTween.EaseType.easeOutCirc, "onupdate", nameof(OnFeverDialChange)));

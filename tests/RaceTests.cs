@@ -285,6 +285,9 @@ public class RaceTests
         DriveFor(game, 1.2f);
         Assert.Equal(colors[1].BackgroundColor.ToString(), Camera.main.backgroundColor.ToString());
         Assert.Equal(8.5f, Camera.main.orthographicSize, 1);
+        var levelUI = UnityEngine.Object.FindObjectOfType<LevelChangerUIHandler>();
+        for (int i = 0; i < colors.Count; i++) levelUI.TransitionMid();
+        Assert.Equal(colors[colors.Count - 1].BackgroundColor, levelUI.GetCurrentLevelColor());
         Drive(game, () => LayerMask.LayerToName(Car.gameObject.layer) == "OverCar", 60f);
         Assert.Equal("OverCar", LayerMask.LayerToName(Car.gameObject.layer));
         Assert.False(Car.IsDeath);

@@ -112,7 +112,7 @@ public class LevelProgress : MonoBehaviour
     private void ResetCarPos()
     {
         car.transform.localPosition = carStart.transform.localPosition;
-        carValue = 0;
+        carValue = carStart.transform.localPosition.x;
         value = 0;
     }
     void Update()

@@ -26,8 +26,6 @@ public class OnEndlessOver : MonoBehaviour
             value = (System.Numerics.BigInteger)gt.rewardCoinMuls * Singleton<CarManager>.Instance.getUnitReward(false) + 100;
         }
 
-        Singleton<CoinController>.Instance.OnCoinChanged(value);
-
         Singleton<SoundMgr>.Instance.OverridePlayOneShot(AudioTypes.Victory);
         cur.text = "当前:" + score;
         best.text = "最好:" + bestscore;

@@ -526,7 +526,7 @@ namespace GarnoNo
             Vector3 baseForce = (dir.normalized * (wearoff > 0 ? explosionForce : 0)) * wearoff;
             body.AddForce(baseForce);
             float upliftWearoff = 1 - upliftModifier / explosionRadius;
-            Vector3 upliftForce = Vector2.up * explosionForce * upliftWearoff;
+            Vector3 upliftForce = Vector2.up * (wearoff > 0 ? explosionForce : 0) * wearoff * upliftWearoff;
             body.AddForce(upliftForce);
         }
 

@@ -522,7 +522,7 @@ protected void ControlWithRope()
         }
 
         // FlingDistance
-        float distance = (activePin.transform.position - transform.position).xy().magnitude;
+        float distance = activePin != null ? (activePin.transform.position - transform.position).xy().magnitude : 0f;
         float flingDistanceFactor = Mathf.InverseLerp(1.5f, 4.5f, distance);
         // FlingSpeed
         float gameDifficultyFactor = Mathf.Lerp(1f, 1.5f, flingDistanceFactor);
@@ -631,7 +631,7 @@ private void OnTriggerEnter2D(Collider2D other)
         }
         else
         {
-            if (CarUserDataManager.Instance.IsTutorialShown == false)
+            if (IsPlayer && CarUserDataManager.Instance.IsTutorialShown == false)
             {
                 StartCoroutine(TutorialSequence());
             }

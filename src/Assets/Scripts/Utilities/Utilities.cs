@@ -72,8 +72,9 @@ namespace GarnoNo
             float h = Mathf.Repeat(Mathf.Lerp(c1.h, c2.h, t), 1);
             float s = Mathf.Lerp(c1.s, c2.s, t);
             float v = Mathf.Lerp(c1.v, c2.v, t);
+            float a = Mathf.Lerp(c1.a, c2.a, t);
 
-            return new ColorHSV(h, s, v);
+            return new ColorHSV(h, s, v, a);
         }
 
         public static ColorHSV Lerp(Color c1, Color c2, float t)

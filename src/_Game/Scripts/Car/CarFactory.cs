@@ -71,6 +71,7 @@ public class CarFactory : Singleton<CarFactory>
     public void ClearCars()
     {
         PlayerCar = null;
+        carList.Clear();
     }
 
     private static Vector3[] BEGIN_POSITIONS = new Vector3[]

@@ -135,6 +135,7 @@ public class CarUserDataManager : RGUserDataManager
             {
                 CurrentRank++;
                 experience -= required;
+                required = GetRequiredExperience();
             }
             PlayerPrefs.SetString("slingdrift.experience", experience.ToString());
         }
