@@ -17,6 +17,7 @@ public sealed class Game : IDisposable
 
     /// <param name="guideDone">The first-run guide has ended before (GamePrefGuidKey 1), so this start skips it.</param>
     /// <param name="prefs">More PlayerPrefs set before the start.</param>
+    /// <param name="seed">Random's seed, set again once the start is up, so a test's draws don't depend on how many frames the loading took.</param>
     /// <param name="prefsFile">PlayerPrefs read from and saved to this file, as the start keeps them (memory only when null).</param>
     public Game(bool guideDone = true, Action prefs = null, int seed = 1, string prefsFile = null)
     {
@@ -26,6 +27,7 @@ public sealed class Game : IDisposable
         if (guideDone) PlayerPrefs.SetInt("GamePrefGuidKey", 1);
         prefs?.Invoke();
         Launcher.Boot();
+        UnityEngine.Random.InitState(seed);
     }
 
     /// <summary>Types the commands; returns what they printed.</summary>

@@ -100,7 +100,7 @@ public class MainScreenTests
         game.Do("click TrashWindows/close", "wait 0.3");
         Assert.Equal("6", game.Text("car2/levelback/Text"));
         Assert.True(game.Shown("car2/car"));
-        game.Do("drag car3 onTrash", "click TrashWindows/confirm", "wait 0.3");
+        game.Do("drag car3 onTrash", "click TrashWindows/confirm", "click TrashWindows/confirm", "wait 0.3");
         Assert.Equal("37.60 k", game.Text("CoinController/cur"));
         Assert.False(game.Shown("car3/levelback"));
         Assert.Equal(2, Count("SALE"));
@@ -170,15 +170,16 @@ public class MainScreenTests
     [Fact]
     public void AnAirDropOffersCarsForDiamondsOrAVideoAndTheyDropAsBoxes()
     {
-        using var game = new Game(prefs: Prefs("maxItemId=7,GamePrefDiamondKey=40,carItemLv1=3"));
+        using var game = new Game(seed: 4, prefs: Prefs("maxItemId=7,GamePrefDiamondKey=40,carItemLv1=3"));
         game.Do("wait 19.5");
         Assert.False(game.Shown("ItemContent/AirDrop(Clone)"));
         game.Do("wait 1", "click AirDrop(Clone)/button", "wait 0.5");
-        var count = int.Parse(game.Text("AirDropWindows/count").Substring(2));
-        Assert.Contains(count, new[] { 2, 4, 6 });
+        Assert.Equal("x 6", game.Text("AirDropWindows/count"));
+        var lower = Boxes(3).Length;
         game.Do("click AirDropWindows/diamoundButton", "wait 0.1");
         Assert.Equal("10", game.Text("DiamoundController/text"));
-        Assert.Equal(count, Boxes(4).Length);
+        Assert.Equal(6, Boxes(3).Length - lower);
+        Assert.Empty(Boxes(4));
         Assert.Equal("", PlayerPrefs.GetString("itemQueen"));
         game.Do("wait 1");
         Assert.False(game.Shown("ItemContent/AirDrop(Clone)"));
@@ -186,7 +187,7 @@ public class MainScreenTests
         Assert.Equal("钻石不足", game.Text("OnShowMsg/msg(Clone)/Text"));
         Assert.True(game.Shown("DiamoundWindows"));
         game.Do("wait 0.5", "click AirDrop(Clone)/button", "wait 0.5");
-        count = int.Parse(game.Text("AirDropWindows/count").Substring(2));
+        var count = int.Parse(game.Text("AirDropWindows/count").Substring(2));
         var before = Boxes(4).Length;
         Assert.Contains("ad: rewarded video", game.Do("click AirDropWindows/confirm", "wait 1"));
         Assert.Equal(count, Boxes(4).Length - before + PlayerPrefs.GetString("itemQueen").Length);

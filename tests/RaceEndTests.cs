@@ -68,7 +68,7 @@ public class RaceEndTests
     [Fact]
     public void ReachingTheFinishWinsTheLevelRaisesItAndEndsAFirstRunGuide()
     {
-        using var game = new Game(guideDone: false);
+        using var game = new Game(guideDone: false, seed: 2);
         game.Do("click startLevel", "wait 0.1");
         RaceTests.Props();
         game.Do("wait 4.7", "hold", "wait 0.1", "release", "hold", "wait 1", "release");

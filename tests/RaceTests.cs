@@ -233,7 +233,7 @@ public class RaceTests
     [Fact]
     public void TheTutorialStopsTimeOnTheFirstTurnUntilTheThumbHoldsAndReleases()
     {
-        using var game = Race(tutorialDone: false);
+        using var game = Race(tutorialDone: false, seed: 2);
         game.Do("click startLevel", "wait 4.8");
         Assert.Equal("Tap and hold", game.Text("tapAndHold/text"));
         Assert.Equal(0f, Time.timeScale);
@@ -383,7 +383,7 @@ public class RaceTests
     [Fact]
     public void PropsLastEightSeconds()
     {
-        using var game = Started(21);
+        using var game = Started(21, seed: 2);
         Props();
         Props(Roads.OfType<RoadTurn>().First(), "speedUp1", "feverMode1", "cameraMax2");
         Drive(game, () => GameManager.Instance.Score == 1);

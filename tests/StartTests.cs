@@ -96,7 +96,7 @@ public class StartTests
     public void TheLevelFieldTakesLevelsOneToHundredTwentyOnly()
     {
         using var game = new Game();
-        Assert.Contains("exception: FormatException", game.Do("type levelInput abc", "type levelInput 120"));
+        game.Do("type levelInput abc", "type levelInput 120");
         Assert.Equal(120, Singleton<GamePref>.Instance.level);
         game.Do("type levelInput 121", "type levelInput 0");
         Assert.Equal(120, Singleton<GamePref>.Instance.level);

@@ -236,6 +236,9 @@ public class WindowTests
         Assert.Equal("+20钻石", game.Text("DiamoundWindows/text"));
         Assert.Contains("ad: interstitial 1", game.Do("click DiamoundWindows/close", "wait 1"));
         Assert.Equal("50", game.Text("DiamoundController/text"));
+        int shown = 0, closed = 0;
+        Singleton<SDKManager>.Instance.RequestAds(AdType.ShowFullScreenVideo, 1001, () => shown++, null, () => closed++);
+        Assert.Equal((1, 1), (shown, closed));
         Assert.Contains("ad: rewarded video", game.Do("click DiamoundController", "wait 1", "click DiamoundWindows/confirm", "wait 1"));
         Assert.Equal("70", game.Text("DiamoundController/text"));
         Assert.True(Says("钻石 +20"));
@@ -306,8 +309,8 @@ public class WindowTests
     [InlineData(30, null, 0, 2)]
     [InlineData(605, "250", 1, 7)]
     [InlineData(7500, "3.12 k", 10, 10)]
-    [InlineData(32400, null, 10, 10)]
-    public void OfflineCoinsCountEachMinuteWithinEightHoursBoxesEachTenMinutesAndPowerEachTwo(int away, string coins, int boxes, int power)
+    [InlineData(32400, "12.00 k", 10, 10)]
+    public void OfflineCoinsCountEachMinuteUpToEightHoursBoxesEachTenMinutesAndPowerEachTwoOncePerAbsence(int away, string coins, int boxes, int power)
     {
         using var game = Start(() =>
         {
@@ -315,6 +318,7 @@ public class WindowTests
             PlayerPrefs.SetInt("GamePrefPowerKey", 2);
             PlayerPrefs.SetString("OfflineManagerlastTime", Ago(away));
         });
+        game.Do("resume", "wait 1");
         Assert.Equal(coins, game.Text("OfflineRewardWindows/text"));
         Assert.Equal(boxes, Enumerable.Range(3, 10).Count(i => game.Shown("car" + i + "/GiftBox")));
         Assert.Equal(power + "/10", game.Text("PowerManager/text"));

@@ -78,7 +78,7 @@ public class CommonConvert : MonoBehaviour
         if (riseTime == 0)
             return startBuyValue;
 
-        return startBuyValue * (int)(Mathf.Pow(riseRate,riseTime)*100) / 100;
+        return startBuyValue * (System.Numerics.BigInteger)(Mathf.Pow(riseRate,riseTime)*100) / 100;
 
     }
 

@@ -56,7 +56,7 @@ public class AirDropWindows : WindowsBase
         else if (num == 3)
         {
             this.rewardCount = 6;
-            this.ranlevel = ((this.level - 1 > 0) ? this.level : 1);
+            this.ranlevel = ((this.level - 1 > 0) ? (this.level - 1) : 1);
         }
         this.image.overrideSprite = CommonResources.LoadSprite(this.ranlevel.ToString("00"), "Car/");
         this.count.text = "x " + this.rewardCount;

@@ -36,7 +36,7 @@ public class OnSceneLoad : MonoBehaviour
     void Update()
     {
 
-        if (progressValue <= (1.8f))
+        if (progressValue < (1.8f * 100))
         {
             //加速过程 
             progressValue = (op.progress + opGame.progress) * 100;

@@ -36,8 +36,8 @@ public class OnShowMsg : Singleton<OnShowMsg>
     {
         GameObject obj = Instantiate(prefab, canvas.transform);
         obj.transform.SetAsLastSibling();
-        image = obj.GetComponent<Image>();
-        text = obj.GetComponentInChildren<Text>();
+        Image image = obj.GetComponent<Image>();
+        Text text = obj.GetComponentInChildren<Text>();
         text.text = value;
         image.transform.gameObject.SetActive(true);
         image.transform.DOLocalMoveY(obj.transform.localPosition.y - 400, delayUp).SetEase(Ease.OutQuint).OnComplete(() =>

@@ -234,7 +234,7 @@ public class CarManager : Singleton<CarManager>
         CarAttribute temp    = getCarAttribute(id);
         int          riseTime = PlayerPrefs.GetInt("riseTimeCoin" + id, 0);
 
-        int          p_t      = (int)(float.Parse(temp.priceBuyCoinRise)*100) - 100;//递增
+        int          p_t      = (int)Mathf.Round(float.Parse(temp.priceBuyCoinRise, System.Globalization.CultureInfo.InvariantCulture)*100) - 100;//递增
         BigInteger   p        = BigInteger.Parse(temp.priceBuyCoin);         //原本(1)
         
         return      p * (100 + p_t * riseTime) / 100; 

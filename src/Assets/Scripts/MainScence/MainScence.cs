@@ -139,7 +139,7 @@ public class MainScence : Singleton<MainScence>
             {
                 gameMode = GameMode.ENDLESS;
     
-                Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
+                if (Singleton<PowerManager>.Instance.Power >= 1) Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
                 Singleton<MainScence>.Instance.onGameStart();
                 return;
             }
@@ -152,7 +152,7 @@ public class MainScence : Singleton<MainScence>
             
             gameMode = GameMode.ENDLESS;
     
-            Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
+            if (Singleton<PowerManager>.Instance.Power >= 1) Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
             Singleton<MainScence>.Instance.onGameStart();
         }));
         
@@ -160,7 +160,7 @@ public class MainScence : Singleton<MainScence>
         {
             gameMode = GameMode.LEVEL;
     
-            Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
+            if (Singleton<PowerManager>.Instance.Power >= 1) Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
             Singleton<MainScence>.Instance.onGameStart();
             
             Debug.LogError("当前选择关卡: " + Singleton<GamePref>.Instance.level);
@@ -467,11 +467,11 @@ public class MainScence : Singleton<MainScence>
     public void Show()
     {
         gameStart = false;
-        GetComponent<CanvasGroup>().DOFade(255,0.1f).OnComplete((() =>
+        GetComponent<CanvasGroup>().DOFade(1,0.1f).OnComplete((() =>
         {
             GetComponent<CanvasGroup>().interactable = true;
             GetComponent<CanvasGroup>().blocksRaycasts = true;
-            GetComponent<CanvasGroup>().alpha = 255;
+            GetComponent<CanvasGroup>().alpha = 1;
             Singleton<SoundMgr>.Instance.ChangeBg(true);
         }));
     }
@@ -496,7 +496,7 @@ public class MainScence : Singleton<MainScence>
 
     public void OnEndEditLevel(string value)
     {
-        int level = int.Parse(value);
+        int.TryParse(value, out int level);
 
         if (level > 0 && level <= 120)
         {

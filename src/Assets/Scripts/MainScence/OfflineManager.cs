@@ -49,22 +49,23 @@ public class OfflineManager : MonoBehaviour
         
         DateTime curTime = DateTime.Now;
         
-        TimeSpan interval = curTime.Subtract(DateTime.Parse(lastTime)).Duration();
+        TimeSpan interval = curTime.Subtract(DateTime.Parse(lastTime));
+        lastTime = curTime.ToString("yyyy-MM-dd HH:mm:ss");
         
         double second = interval.TotalSeconds;
 
-        BigInteger count = (BigInteger) second;
+        BigInteger count = (BigInteger) Math.Max(second, 0);
 
         int configTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("offlineCoinRewardTime"));
         int configMinTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("offlineCoinMinTime"));
         int configMaxTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("offlineCoinMaxTime"));
         
-        BigInteger time = count / configTime;
+        BigInteger time = BigInteger.Min(count, configMaxTime) / configTime;
         
         //当前关卡最大car的奖励时间
         BigInteger carUnitReward = Singleton<CarManager>.Instance.getUnitReward(false);
         
-        if (time > 0 && carUnitReward > 0 && count >= configMinTime && count <= configMaxTime)
+        if (time > 0 && carUnitReward > 0 && count >= configMinTime)
         {
             OfflineRewardWindows reward = 
                 Singleton<WindowsManager>.Instance.getWindowByType<OfflineRewardWindows>(WindowType.OFFLINE);

@@ -29,6 +29,8 @@ public class SDKManager : Singleton<SDKManager>
                 Ads.ShowFullScreenVideo(id);
                 break;
         }
+        if (onSuccess != null) onSuccess();
+        if (onClose != null) onClose();
     }
     /// <summary>
     /// 激励视频: 看完后回调奖励

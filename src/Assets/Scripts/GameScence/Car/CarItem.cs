@@ -139,7 +139,7 @@ public class CarItem : MonoBehaviour ,IBeginDragHandler,IDragHandler, IEndDragHa
 
                 CancelInvoke();
 
-                InvokeRepeating("UpdateCoinText",1f,float.Parse(carAttribute.unitRewardTime) / Singleton<CarManager>.Instance.curSpeed);//先等1s,使得场景先显示、稳定
+                InvokeRepeating("UpdateCoinText",1f,float.Parse(carAttribute.unitRewardTime, System.Globalization.CultureInfo.InvariantCulture) / Singleton<CarManager>.Instance.curSpeed);//先等1s,使得场景先显示、稳定
             }
             else
             {

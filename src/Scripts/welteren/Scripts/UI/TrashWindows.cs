@@ -34,6 +34,7 @@ public class TrashWindows : WindowsBase
         value = BigInteger.Parse(item.carAttribute.priceSaleCoin);
         onTrashCarImage.overrideSprite = CommonResources.LoadSprite(id.ToString("00"), "Car/");
         onTrashCarText.text = CommonConvert.StringFormat(value);
+        confirm.interactable = true;
     }
     public override void OnClose()
     {
@@ -42,6 +43,7 @@ public class TrashWindows : WindowsBase
     }
     public override void OnConfirm()
     {
+        confirm.interactable = false;
         Hide(CallBack);
     }
 
