@@ -71,7 +71,7 @@ public static class Launcher
                 case "hold": Input.SetTouch(true); Engine.Step(); break;
                 case "release": Input.SetTouch(false); Engine.Step(); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(1), true)); Engine.Step(); break;
-                case "wait": Engine.Run(float.Parse(Arg(1), System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "wait": Engine.Run(float.TryParse(Arg(1), System.Globalization.CultureInfo.InvariantCulture, out var seconds) && float.IsFinite(seconds) ? seconds : throw new ArgumentException("usage: " + Usage)); break;
                 case "show": output.Write(Show()); break;
                 case "pause": Engine.ApplicationFocus(false); Engine.Step(); break;
                 case "resume": Engine.ApplicationFocus(true); Engine.Step(); break;

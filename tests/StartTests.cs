@@ -17,6 +17,7 @@ public class StartTests
         Assert.Contains("MainScence/mainPrice: 100", screen);
         Assert.Contains("MainScence/startLevel/Text: 当前关卡 :1", screen);
         Assert.Contains("startLine/text: START", screen);
+        Assert.Contains("usage: ", game.Do("wait abc", "wait 1e40"));
     }
 
     [Fact]
