@@ -68,7 +68,7 @@ public class MainScreenTests
         game.Do("wait 0.2");
         Assert.Equal("小皮卡", game.Text("NewCarWindows/onNewCarText"));
         Assert.Equal("+ 15", game.Text("NewCarWindows/onNewCarRewardText"));
-        game.Do("click NewCarWindows/close", "wait 0.3");
+        game.Do("click NewCarWindows/close", "click NewCarWindows/close", "wait 0.3");
         Assert.Equal("65", game.Text("DiamoundController/text"));
         Assert.Equal(2, Count("COMBINE"));
         Assert.Equal(2, Count("DayDAY_3"));

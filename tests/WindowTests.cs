@@ -296,7 +296,7 @@ public class WindowTests
         game.Do("resume", "wait 1");
         Assert.Equal("250", game.Text("OfflineRewardWindows/text"));
         var coins = Singleton<CoinController>.Instance.Coin;
-        game.Do("click OfflineRewardWindows/x1Button", "wait 1");
+        game.Do("click OfflineRewardWindows/x1Button", "click OfflineRewardWindows/x1Button", "wait 1");
         Assert.True(Says("金币 +250"));
         Assert.InRange(Singleton<CoinController>.Instance.Coin - coins, 250, 300);
         game.Do("pause");
