@@ -9,18 +9,15 @@ public class ExtraRewardWindows : WindowsBase
         base.Init(item);
         this.item = item;
         this.text.text = "+" + item.carAttribute.levelUpReward + "钻石";
-        this.confirm.interactable = this.close.interactable = true;
     }
 
     public override void OnConfirm()
     {
-        this.confirm.interactable = this.close.interactable = false;
         this.Hide(new Action(this.CallBack), 0.25f);
     }
 
     public override void OnClose()
     {
-        this.confirm.interactable = this.close.interactable = false;
         this.Hide(new Action(this.CallBack), 0.25f);
     }
 

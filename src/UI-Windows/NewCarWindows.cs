@@ -10,18 +10,15 @@ public class NewCarWindows : WindowsBase
         this.onNewCarImage.overrideSprite = CommonResources.LoadSprite(item.curLevel.ToString("00"), "Car/");
         this.onNewCarText.text = item.carAttribute.carName;
         this.onNewCarRewardText.text = string.Format("+ {0}", item.carAttribute.levelUpReward);
-        this.confirm.interactable = this.close.interactable = true;
     }
 
     public override void OnConfirm()
     {
-        this.confirm.interactable = this.close.interactable = false;
         this.Hide(new Action(this.CallBack), 0.25f);
     }
 
     public override void OnClose()
     {
-        this.confirm.interactable = this.close.interactable = false;
         this.Hide(new Action(this.CallBack), 0.25f);
     }
 

@@ -21,7 +21,6 @@ public class OfflineRewardWindows : WindowsBase
         }
         this.offlineValue = bigInteger;
         this.text.text = CommonConvert.StringFormat(this.offlineValue.ToString());
-        this.x1Button.interactable = this.close.interactable = true;
     }
 
     public override void OnConfirm()
@@ -32,7 +31,6 @@ public class OfflineRewardWindows : WindowsBase
 
     public override void OnClose()
     {
-        this.x1Button.interactable = this.close.interactable = false;
         this.Hide(new Action(this.CallBackX1), 0.25f);
     }
 

@@ -34,7 +34,6 @@ public class TrashWindows : WindowsBase
         value = BigInteger.Parse(item.carAttribute.priceSaleCoin);
         onTrashCarImage.overrideSprite = CommonResources.LoadSprite(id.ToString("00"), "Car/");
         onTrashCarText.text = CommonConvert.StringFormat(value);
-        confirm.interactable = true;
     }
     public override void OnClose()
     {
@@ -43,7 +42,6 @@ public class TrashWindows : WindowsBase
     }
     public override void OnConfirm()
     {
-        confirm.interactable = false;
         Hide(CallBack);
     }
 

@@ -38,6 +38,10 @@ public class WindowsBase : MonoBehaviour
     /// 动画函数类型
     /// </summary>
     public Ease EaseType = Ease.OutQuad;
+    /// <summary>
+    /// 正在隐藏(隐藏动画未结束)
+    /// </summary>
+    private bool hiding;
 
     protected virtual void Awake()
     {
@@ -71,6 +75,7 @@ public class WindowsBase : MonoBehaviour
 
     public virtual void Show(System.Action CallBack = null, float delay = 0.25F)
     {
+        hiding = false;
         transform.SetAsLastSibling();
         gameObject.SetActive(true);
         windowbg.localScale = Vector2.zero;
@@ -81,6 +86,8 @@ public class WindowsBase : MonoBehaviour
 
     public virtual void Hide(System.Action CallBack = null, float delay = 0.25F)
     {
+        if (hiding) return;//隐藏中再次点击不重复回调
+        hiding = true;
         windowbg.DOScale(Vector2.zero, delay).SetEase(EaseType).OnComplete(() => { gameObject.SetActive(false);if (CallBack != null) CallBack(); });
         mask.DOFade(0f, delay).SetEase(EaseType);
     }
