@@ -18,8 +18,6 @@ public class OnShowMsg : Singleton<OnShowMsg>
 {
     #region 变量
     Canvas canvas;
-    Image image;
-    Text text;
     public GameObject prefab;
     #endregion
     #region MonoBehaviour

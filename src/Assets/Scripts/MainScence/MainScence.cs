@@ -139,7 +139,6 @@ public class MainScence : Singleton<MainScence>
             {
                 gameMode = GameMode.ENDLESS;
     
-                if (Singleton<PowerManager>.Instance.Power >= 1) Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
                 Singleton<MainScence>.Instance.onGameStart();
                 return;
             }
@@ -152,7 +151,6 @@ public class MainScence : Singleton<MainScence>
             
             gameMode = GameMode.ENDLESS;
     
-            if (Singleton<PowerManager>.Instance.Power >= 1) Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
             Singleton<MainScence>.Instance.onGameStart();
         }));
         
@@ -160,7 +158,6 @@ public class MainScence : Singleton<MainScence>
         {
             gameMode = GameMode.LEVEL;
     
-            if (Singleton<PowerManager>.Instance.Power >= 1) Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
             Singleton<MainScence>.Instance.onGameStart();
             
             Debug.LogError("当前选择关卡: " + Singleton<GamePref>.Instance.level);
@@ -447,6 +444,7 @@ public class MainScence : Singleton<MainScence>
     {
         if (Singleton<PowerManager>.Instance.Power >= 1)
         {
+            Singleton<LoadingMgr>.Instance.LoadScene("GameScene");
             Singleton<PowerManager>.Instance.OnPowerChanged(-1);
             Singleton<CarFactory>.Instance.UpdatePlayerCar(Singleton<MainScence>.Instance.selectedCar);
             Singleton<CarFactory>.Instance.UpdatePlayerCarAttribute();
