@@ -183,7 +183,7 @@ public class GameManager : Singleton<GameManager>
     public void CompleteEndGame()
     {
         IsFinished = true;
-        cameraZoom.AnimateToZoom((float)10);
+        cameraZoom.AnimateToZoom(10f);
         shake.shakeDuration = 0.2f;
         Singleton<RacingManager>.Instance.PerfectFail(Singleton<RacingManager>.Instance.PlayerCar);
         if (!IsContinueUsed && Score > GameSettings.MinimumScoreForContinue)
@@ -200,7 +200,7 @@ public class GameManager : Singleton<GameManager>
     public void EndRace(bool isCompleted)
     {
         IsFinished = true;
-        cameraZoom.AnimateToZoom((float)10);
+        cameraZoom.AnimateToZoom(10f);
         if (!isCompleted)
         {
             shake.shakeDuration = 0.2f;
@@ -305,6 +305,6 @@ public class gameReward
     public int rewardCoinMuls;
     public BigInteger rewardCoins
     {
-        get { return (BigInteger)(rewardScores * rewardCoinMuls); }
+        get { return rewardScores * rewardCoinMuls; }
     }
 }

@@ -23,7 +23,7 @@ public class OnEndlessOver : MonoBehaviour
         }
         else
         {
-            value = (System.Numerics.BigInteger)gt.rewardCoinMuls * Singleton<CarManager>.Instance.getUnitReward(false) + 100;
+            value = gt.rewardCoinMuls * Singleton<CarManager>.Instance.getUnitReward(false) + 100;
         }
 
         Singleton<SoundMgr>.Instance.OverridePlayOneShot(AudioTypes.Victory);

@@ -19,7 +19,7 @@ public class AchievementWindows : WindowsBase
         {
             base.Hide(delegate ()
             {
-                Singleton<SDKManager>.Instance.RequestAds(AdType.ShowFullScreenVideo, 1001, default(Action), default(Action), default(Action));
+                Singleton<SDKManager>.Instance.RequestAds(AdType.ShowFullScreenVideo, 1001);
             }, 0.25f);
         });
         this.dayButton.onClick.AddListener(delegate ()

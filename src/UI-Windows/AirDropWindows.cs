@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,7 +18,7 @@ public class AirDropWindows : WindowsBase
         this.diamoundButton.GetComponentInChildren<Text>().text = this.diamoundCost.ToString();
         this.diamoundButton.onClick.AddListener(delegate ()
         {
-            if (Singleton<DiamoundController>.Instance.Dia >= (long)this.diamoundCost)
+            if (Singleton<DiamoundController>.Instance.Dia >= this.diamoundCost)
             {
                 Singleton<AchievementEvent>.Instance.OnEventReport(AchievementType.AIRDROP, 1);
                 Singleton<AchievementEvent>.Instance.OnEventReport(AchievementType.DAY_5, 1);
@@ -87,7 +86,7 @@ public class AirDropWindows : WindowsBase
             UnityEngine.Object.FindObjectOfType<AirDrop>().OnGetCallBack();
         }
         base.OnClose();
-        Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1, default(Action), default(Action), default(Action));
+        Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1);
     }
 
     public Image image;

@@ -36,7 +36,7 @@ public class CoinWindows : WindowsBase
     {
         this.Hide(delegate ()
         {
-            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1, default(Action), default(Action), default(Action));
+            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1);
         }, 0.25f);
     }
 

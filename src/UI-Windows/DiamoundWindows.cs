@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,25 +12,25 @@ public class DiamoundWindows : WindowsBase
 
     public override void OnConfirm()
     {
-        Singleton<SDKManager>.Instance.OnRewardShow(new Action(this.CallBackHide));
+        Singleton<SDKManager>.Instance.OnRewardShow(this.CallBackHide);
     }
 
     public override void OnClose()
     {
         this.Hide(delegate ()
         {
-            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1, default(Action), default(Action), default(Action));
+            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1);
         }, 0.25f);
     }
 
     private void CallBackHide()
     {
-        this.Hide(new Action(this.CallBackAd), 0.25f);
+        this.Hide(this.CallBackAd, 0.25f);
     }
 
     private void CallBackAd()
     {
-        Singleton<DiamoundController>.Instance.OnDioChanged((long)this.value);
+        Singleton<DiamoundController>.Instance.OnDioChanged(this.value);
         Singleton<OnShowMsg>.Instance.onShowMsg("钻石 +" + this.value, 0.5f, 0.7f);
     }
 

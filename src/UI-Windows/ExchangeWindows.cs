@@ -1,7 +1,6 @@
 using System;
 using System.Numerics;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class ExchangeWindows : WindowsBase
@@ -17,9 +16,9 @@ public class ExchangeWindows : WindowsBase
         {
             this.OnClose();
         });
-        this.exchange4h.onClick.AddListener(new UnityAction(this.get4h));
-        this.exchange1d.onClick.AddListener(new UnityAction(this.get1d));
-        this.exchange2d.onClick.AddListener(new UnityAction(this.get2d));
+        this.exchange4h.onClick.AddListener(this.get4h);
+        this.exchange1d.onClick.AddListener(this.get1d);
+        this.exchange2d.onClick.AddListener(this.get2d);
     }
 
     public override void Init()
@@ -43,20 +42,20 @@ public class ExchangeWindows : WindowsBase
     {
         this.Hide(delegate ()
         {
-            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1, default(Action), default(Action), default(Action));
+            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1);
         }, 0.25f);
     }
 
     private void get4h()
     {
         Singleton<SoundMgr>.Instance.OverridePlayOneShot(SoundType.BUTTON);
-        if (Singleton<DiamoundController>.Instance.Dia < (long)this.cost4h)
+        if (Singleton<DiamoundController>.Instance.Dia < this.cost4h)
         {
             Singleton<OnShowMsg>.Instance.onShowMsg("钻石不足", 0.5f, 0.7f);
             Singleton<WindowsManager>.Instance.GetWindow(WindowType.DIAMOUND).Show(null, 0.25f);
             return;
         }
-        Singleton<DiamoundController>.Instance.OnDioChanged((long)(-(long)this.cost4h));
+        Singleton<DiamoundController>.Instance.OnDioChanged(-this.cost4h);
         Singleton<CoinController>.Instance.OnCoinChanged(this.reward4h);
         Singleton<OnShowMsg>.Instance.onShowMsg("金币 +" + CommonConvert.StringFormat(this.reward4h), 0.5f, 0.7f);
     }
@@ -64,13 +63,13 @@ public class ExchangeWindows : WindowsBase
     private void get1d()
     {
         Singleton<SoundMgr>.Instance.OverridePlayOneShot(SoundType.BUTTON);
-        if (Singleton<DiamoundController>.Instance.Dia < (long)this.cost1d)
+        if (Singleton<DiamoundController>.Instance.Dia < this.cost1d)
         {
             Singleton<OnShowMsg>.Instance.onShowMsg("钻石不足", 0.5f, 0.7f);
             Singleton<WindowsManager>.Instance.GetWindow(WindowType.DIAMOUND).Show(null, 0.25f);
             return;
         }
-        Singleton<DiamoundController>.Instance.OnDioChanged((long)(-(long)this.cost1d));
+        Singleton<DiamoundController>.Instance.OnDioChanged(-this.cost1d);
         Singleton<CoinController>.Instance.OnCoinChanged(this.reward1d);
         Singleton<OnShowMsg>.Instance.onShowMsg("金币 +" + CommonConvert.StringFormat(this.reward1d), 0.5f, 0.7f);
     }
@@ -78,13 +77,13 @@ public class ExchangeWindows : WindowsBase
     private void get2d()
     {
         Singleton<SoundMgr>.Instance.OverridePlayOneShot(SoundType.BUTTON);
-        if (Singleton<DiamoundController>.Instance.Dia < (long)this.cost2d)
+        if (Singleton<DiamoundController>.Instance.Dia < this.cost2d)
         {
             Singleton<OnShowMsg>.Instance.onShowMsg("钻石不足", 0.5f, 0.7f);
             Singleton<WindowsManager>.Instance.GetWindow(WindowType.DIAMOUND).Show(null, 0.25f);
             return;
         }
-        Singleton<DiamoundController>.Instance.OnDioChanged((long)(-(long)this.cost2d));
+        Singleton<DiamoundController>.Instance.OnDioChanged(-this.cost2d);
         Singleton<CoinController>.Instance.OnCoinChanged(this.reward2d);
         Singleton<OnShowMsg>.Instance.onShowMsg("金币 +" + CommonConvert.StringFormat(this.reward2d), 0.5f, 0.7f);
     }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,17 +12,17 @@ public class ExtraRewardWindows : WindowsBase
 
     public override void OnConfirm()
     {
-        this.Hide(new Action(this.CallBack), 0.25f);
+        this.Hide(this.CallBack, 0.25f);
     }
 
     public override void OnClose()
     {
-        this.Hide(new Action(this.CallBack), 0.25f);
+        this.Hide(this.CallBack, 0.25f);
     }
 
     private void CallBack()
     {
-        Singleton<DiamoundController>.Instance.OnDioChanged((long)int.Parse(this.item.carAttribute.levelUpReward));
+        Singleton<DiamoundController>.Instance.OnDioChanged(int.Parse(this.item.carAttribute.levelUpReward));
         Singleton<OnShowMsg>.Instance.onShowMsg("钻石 +" + this.item.carAttribute.levelUpReward, 0.5f, 0.7f);
     }
 

@@ -1,7 +1,5 @@
-using System;
 using System.Numerics;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class OfflineRewardWindows : WindowsBase
@@ -9,7 +7,7 @@ public class OfflineRewardWindows : WindowsBase
     protected override void Start()
     {
         base.Start();
-        this.x1Button.onClick.AddListener(new UnityAction(this.OnClose));
+        this.x1Button.onClick.AddListener(this.OnClose);
     }
 
     public override void Init(BigInteger bigInteger)
@@ -25,13 +23,13 @@ public class OfflineRewardWindows : WindowsBase
 
     public override void OnConfirm()
     {
-        Singleton<SDKManager>.Instance.OnRewardShow(new Action(this.CallBackX3));
+        Singleton<SDKManager>.Instance.OnRewardShow(this.CallBackX3);
         this.Hide(null, 0.25f);
     }
 
     public override void OnClose()
     {
-        this.Hide(new Action(this.CallBackX1), 0.25f);
+        this.Hide(this.CallBackX1, 0.25f);
     }
 
     private void CallBackX3()

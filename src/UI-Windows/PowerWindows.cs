@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,7 +10,7 @@ public class PowerWindows : WindowsBase
         this.diamoundButton.GetComponentInChildren<Text>().text = this.diamountCost.ToString();
         this.diamoundButton.onClick.AddListener(delegate ()
         {
-            if (Singleton<DiamoundController>.Instance.Dia >= (long)this.diamountCost)
+            if (Singleton<DiamoundController>.Instance.Dia >= this.diamountCost)
             {
                 if (Singleton<PowerManager>.Instance.Power >= Singleton<GamePref>.Instance.defaultMaxPower)
                 {
@@ -19,7 +18,7 @@ public class PowerWindows : WindowsBase
                 }
                 else
                 {
-                    Singleton<DiamoundController>.Instance.OnDioChanged((long)(-(long)this.diamountCost));
+                    Singleton<DiamoundController>.Instance.OnDioChanged(-this.diamountCost);
                     Singleton<PowerManager>.Instance.OnPowerChanged(this.value);
                     Singleton<OnShowMsg>.Instance.onShowMsg("体力 +" + this.value, 0.5f, 0.7f);
                 }
@@ -58,7 +57,7 @@ public class PowerWindows : WindowsBase
     {
         this.Hide(delegate ()
         {
-            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1, default(Action), default(Action), default(Action));
+            Singleton<SDKManager>.Instance.RequestAds(AdType.ShowInterstitialAd, 1);
         }, 0.25f);
     }
 

@@ -328,13 +328,13 @@ protected void Update()
                 var sem = smokeParticle.emission;
                 if(RacingManager.Instance.IsFeverMode&&IsPlayer)
                 {
-                    pem.rateOverDistance = (ParticleSystem.MinMaxCurve)2.5f;
-                    sem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+                    pem.rateOverDistance = 2.5f;
+                    sem.rateOverDistance = 0f;
                 }
                 else
                 {
-                   sem.rateOverDistance = (ParticleSystem.MinMaxCurve)2.5f;
-                   pem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f; 
+                   sem.rateOverDistance = 2.5f;
+                   pem.rateOverDistance = 0f; 
                 }
 
                 StartDriftTrails();
@@ -406,10 +406,10 @@ private void FinalizeDriftTrails()
     {
         RemoveTrails();
         var sem = smokeParticle.emission;
-        sem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+        sem.rateOverDistance = 0f;
 
         var pem = perfectSmokeParticle.emission;
-        pem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+        pem.rateOverDistance = 0f;
     }
 }
 
@@ -869,10 +869,10 @@ public void ReviveCar(RoadObject roadToGenerate)
     burningParticle.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
 
     var sem = smokeParticle.emission;
-    sem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+    sem.rateOverDistance = 0f;
 
     var pem = perfectSmokeParticle.emission;
-    pem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+    pem.rateOverDistance = 0f;
 
     spriteRenderer.color = new Color(1f, 1f, 1f, spriteRenderer.color.a);
 
@@ -903,10 +903,10 @@ public void ReviveCar(RoadObject roadToGenerate)
 public void TransitionStart(RoadObject road)
 {
     var pem = perfectSmokeParticle.emission;
-    pem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+    pem.rateOverDistance = 0f;
 
     var sem = smokeParticle.emission;
-    sem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+    sem.rateOverDistance = 0f;
     transitionDirection = new Ray(road.transform.position, road.transform.up);
 
     if (HasActiveRopeConnection)
@@ -1115,13 +1115,13 @@ IEnumerator CarStopRoutine()
     var sem = smokeParticle.emission;
     if (RacingManager.Instance.IsFeverMode && IsPlayer)
     {
-        pem.rateOverDistance = (ParticleSystem.MinMaxCurve)2.5f;
-        sem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+        pem.rateOverDistance = 2.5f;
+        sem.rateOverDistance = 0f;
     }
     else
     {
-        sem.rateOverDistance = (ParticleSystem.MinMaxCurve)2.5f;
-        pem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+        sem.rateOverDistance = 2.5f;
+        pem.rateOverDistance = 0f;
     }
 
     IsDrifting = false;
@@ -1199,10 +1199,10 @@ public override void CleanUp()
     burningParticle.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
 
     var sem = smokeParticle.emission;
-    sem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+    sem.rateOverDistance = 0f;
 
     var pem = perfectSmokeParticle.emission;
-    pem.rateOverDistance = (ParticleSystem.MinMaxCurve)0f;
+    pem.rateOverDistance = 0f;
 
     spriteRenderer.color = Color.white;
 

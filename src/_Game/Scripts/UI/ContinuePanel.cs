@@ -25,8 +25,8 @@ public class ContinuePanel : RGMonoBehaviour
 
     private void Start()
     {
-        confirmButton.onClick.AddListener(new UnityEngine.Events.UnityAction(ContinueButtonPressed));
-        noThanksButton.onClick.AddListener(new UnityEngine.Events.UnityAction(NoButtonPressed));
+        confirmButton.onClick.AddListener(ContinueButtonPressed);
+        noThanksButton.onClick.AddListener(NoButtonPressed);
     }
 
     public void Init()
