@@ -41,18 +41,18 @@ public class AirDropWindows : WindowsBase
     public override void Init()
     {
         base.Init();
-        int num = UnityEngine.Random.Range(1, 4);
-        if (num == 1)
+        int pick = UnityEngine.Random.Range(1, 4);
+        if (pick == 1)
         {
             this.rewardCount = 2;
             this.ranlevel = this.level;
         }
-        else if (num == 2)
+        else if (pick == 2)
         {
             this.rewardCount = 4;
             this.ranlevel = this.level;
         }
-        else if (num == 3)
+        else if (pick == 3)
         {
             this.rewardCount = 6;
             this.ranlevel = ((this.level - 1 > 0) ? (this.level - 1) : 1);

@@ -8,10 +8,10 @@ public class CoinWindows : WindowsBase
     public override void Init()
     {
         base.Init();
-        BigInteger bigInteger = Singleton<CarManager>.Instance.getUnitReward(true) * 100;
-        BigInteger bigInteger2 = Singleton<CarManager>.Instance.getBuyPriceById(Singleton<CarManager>.Instance.maxCoinBuyId) * 2;
-        this.bigInteger = ((bigInteger > bigInteger2) ? bigInteger : bigInteger2);
-        this.text.text = "+" + CommonConvert.StringFormat(this.bigInteger);
+        BigInteger incomeReward = Singleton<CarManager>.Instance.getUnitReward(true) * 100;
+        BigInteger priceReward = Singleton<CarManager>.Instance.getBuyPriceById(Singleton<CarManager>.Instance.maxCoinBuyId) * 2;
+        this.reward = ((incomeReward > priceReward) ? incomeReward : priceReward);
+        this.text.text = "+" + CommonConvert.StringFormat(this.reward);
     }
 
     public override void Show(Action CallBack = null, float delay = 0.25f)
@@ -26,8 +26,8 @@ public class CoinWindows : WindowsBase
         {
             this.Hide(delegate ()
             {
-                Singleton<CoinController>.Instance.OnCoinChanged(this.bigInteger);
-                Singleton<OnShowMsg>.Instance.onShowMsg("金币 +" + CommonConvert.StringFormat(this.bigInteger), 0.5f, 0.7f);
+                Singleton<CoinController>.Instance.OnCoinChanged(this.reward);
+                Singleton<OnShowMsg>.Instance.onShowMsg("金币 +" + CommonConvert.StringFormat(this.reward), 0.5f, 0.7f);
             }, 0.25f);
         });
     }
@@ -42,5 +42,5 @@ public class CoinWindows : WindowsBase
 
     public Text text;
 
-    private BigInteger bigInteger;
+    private BigInteger reward;
 }

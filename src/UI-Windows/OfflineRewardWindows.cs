@@ -10,14 +10,14 @@ public class OfflineRewardWindows : WindowsBase
         this.x1Button.onClick.AddListener(this.OnClose);
     }
 
-    public override void Init(BigInteger bigInteger)
+    public override void Init(BigInteger value)
     {
-        base.Init(bigInteger);
-        if (bigInteger <= 0L)
+        base.Init(value);
+        if (value <= 0L)
         {
             return;
         }
-        this.offlineValue = bigInteger;
+        this.offlineValue = value;
         this.text.text = CommonConvert.StringFormat(this.offlineValue.ToString());
     }
 

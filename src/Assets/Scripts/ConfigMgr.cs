@@ -144,14 +144,14 @@ public class ConfigMgr : Singleton<ConfigMgr>
             if (data.id <= Singleton<GamePref>.Instance.alreadyConfigLevel)//当前关卡已经配置
             {
                 char[] str = ele.GetAttribute("data").ToCharArray();
-                int socre = 0;
+                int score = 0;
                 for (int i = 0; i < str.Length; i++)
                 {
                     data.datas.Add(int.Parse(str[i].ToString()));
                     if (int.Parse(str[i].ToString()) > 3)
-                        socre++;
+                        score++;
                 }
-                data.score = socre;
+                data.score = score;
                 data.count = data.datas.Count;
             }
             else

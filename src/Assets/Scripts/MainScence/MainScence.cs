@@ -67,7 +67,7 @@ public class MainScence : Singleton<MainScence>
     public bool isOnDrop = false;
 
     //传送门
-    private Queue<int> itemQueen;
+    private Queue<int> itemQueue;
 
     public int selectedCar
     {
@@ -368,7 +368,7 @@ public class MainScence : Singleton<MainScence>
     private void InitItemQueue()
     {
         //队列
-        itemQueen = new Queue<int>();
+        itemQueue = new Queue<int>();
 
         string str = PlayerPrefs.GetString("itemQueen","");
 
@@ -381,7 +381,7 @@ public class MainScence : Singleton<MainScence>
         
         for (int i = 0; i < chs.Length; i++)
         {
-            itemQueen.Enqueue(chs[i] - '0');
+            itemQueue.Enqueue(chs[i] - '0');
         }
     }
 
@@ -392,7 +392,7 @@ public class MainScence : Singleton<MainScence>
         for (int i = 0; i < count; i++)
         {
             data += (char)('0' + level);
-            itemQueen.Enqueue(level);
+            itemQueue.Enqueue(level);
         }
         
         PlayerPrefs.SetString("itemQueen",data);
@@ -415,7 +415,7 @@ public class MainScence : Singleton<MainScence>
         
         PlayerPrefs.SetString("itemQueen",data);
         
-        itemQueen.Dequeue();
+        itemQueue.Dequeue();
     }
 
     private void UpdateDequeue()
@@ -425,7 +425,7 @@ public class MainScence : Singleton<MainScence>
             return;
         }
         
-        if (itemQueen.Count <= 0)
+        if (itemQueue.Count <= 0)
         {
             return;
         }
@@ -435,7 +435,7 @@ public class MainScence : Singleton<MainScence>
             return;
         }
         
-        Singleton<CarManager>.Instance.getEmptyCarBox().OnCreatItem(itemQueen.Peek(),true,true);
+        Singleton<CarManager>.Instance.getEmptyCarBox().OnCreatItem(itemQueue.Peek(),true,true);
         
         subtractCurItemQueue();
     }

@@ -62,7 +62,7 @@ public class WindowsBase : MonoBehaviour
 
     public virtual void Init() { }
     public virtual void Init(CarItem item) { }
-    public virtual void Init(BigInteger bigInteger) { }
+    public virtual void Init(BigInteger value) { }
 
     public virtual void OnClose()
     {
