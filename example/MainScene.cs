@@ -15,8 +15,8 @@ public static class MainScene
     {
         for (int i = 1; i <= 20; i++)
         {
-            Resources.Register("Car/" + i.ToString("00"), Sprite.Create("Car/" + i.ToString("00")));
-            Resources.Register("CarG/" + i.ToString("00"), Sprite.Create("CarG/" + i.ToString("00")));
+            Resources.Register(CommonResources.PathCarL + i.ToString("00"), Sprite.Create(CommonResources.PathCarL + i.ToString("00")));
+            Resources.Register(CommonResources.PathCarG + i.ToString("00"), Sprite.Create(CommonResources.PathCarG + i.ToString("00")));
         }
         Resources.Register("AirDrop", Engine.BuildAsset(AirDrop));
         Resources.Register("ShopItem", Engine.BuildAsset(ShopItem));

@@ -14,7 +14,7 @@ public class AirDropWindows : WindowsBase
     protected override void Start()
     {
         base.Start();
-        this.diamoundCost = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("airDropDiaCost"));
+        this.diamoundCost = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData(ConfigKey.airDropDiaCost));
         this.diamoundButton.GetComponentInChildren<Text>().text = this.diamoundCost.ToString();
         this.diamoundButton.onClick.AddListener(delegate ()
         {
@@ -57,7 +57,7 @@ public class AirDropWindows : WindowsBase
             this.rewardCount = 6;
             this.ranlevel = ((this.level - 1 > 0) ? (this.level - 1) : 1);
         }
-        this.image.overrideSprite = CommonResources.LoadSprite(this.ranlevel.ToString("00"), "Car/");
+        this.image.overrideSprite = CommonResources.LoadSprite(this.ranlevel.ToString("00"), CommonResources.PathCarL);
         this.count.text = "x " + this.rewardCount;
         this.levelText.text = this.level.ToString();
         this.closeCount = 0;

@@ -6,7 +6,7 @@ public class DiamoundWindows : WindowsBase
     protected override void Start()
     {
         base.Start();
-        this.value = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("freeDiaReward"));
+        this.value = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData(ConfigKey.freeDiaReward));
         this.text.text = "+" + this.value.ToString() + "钻石";
     }
 

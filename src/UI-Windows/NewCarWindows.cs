@@ -6,7 +6,7 @@ public class NewCarWindows : WindowsBase
     public override void Init(CarItem item)
     {
         this.item = item;
-        this.onNewCarImage.overrideSprite = CommonResources.LoadSprite(item.curLevel.ToString("00"), "Car/");
+        this.onNewCarImage.overrideSprite = CommonResources.LoadSprite(item.curLevel.ToString("00"), CommonResources.PathCarL);
         this.onNewCarText.text = item.carAttribute.carName;
         this.onNewCarRewardText.text = string.Format("+ {0}", item.carAttribute.levelUpReward);
     }

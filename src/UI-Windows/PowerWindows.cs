@@ -6,7 +6,7 @@ public class PowerWindows : WindowsBase
     protected override void Start()
     {
         base.Start();
-        this.diamountCost = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("freePowerDiaCost"));
+        this.diamountCost = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData(ConfigKey.freePowerDiaCost));
         this.diamoundButton.GetComponentInChildren<Text>().text = this.diamountCost.ToString();
         this.diamoundButton.onClick.AddListener(delegate ()
         {

@@ -1010,8 +1010,8 @@ public void PinChanged()
 
 public void ChangeSelectedCar(int id)
 {
-    carSprite = CommonResources.LoadSprite(id.ToString("00"), "CarG/");
-    carPerfectSprite = CommonResources.LoadSprite(id.ToString("00"), "CarG/");
+    carSprite = CommonResources.LoadSprite(id.ToString("00"), CommonResources.PathCarG);
+    carPerfectSprite = CommonResources.LoadSprite(id.ToString("00"), CommonResources.PathCarG);
     turnValue = 5 + ((float)id / (float)GamePref.Instance.DefaultMaxCarLevel) * 5;
     spriteRenderer.sprite = carSprite;
     shadow.sprite = carSprite;

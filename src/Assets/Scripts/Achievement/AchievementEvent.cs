@@ -59,7 +59,7 @@ public class AchievementEvent : Singleton<AchievementEvent>
     /// <param name="type"></param>
     public void CheckCurComplete(AchievementType type)
     {
-        AchievementData data = achievementDatas[(int) type - 1];
+        AchievementData data = achievementDatas[type - AchievementType.BUY];
         
         int reachCount = data.item.reachCount;
         
@@ -90,8 +90,7 @@ public class AchievementEvent : Singleton<AchievementEvent>
     /// <param name="type"></param>
     private void SetCurCount(AchievementType type, int value = 1)
     {
-        int data = GetCurCount(type);
-        PlayerPrefs.SetInt("AchievementEvent" + type,data += value);
+        PlayerPrefs.SetInt("AchievementEvent" + type,GetCurCount(type) + value);
     }
 
     public int getCurCompleteCount()
@@ -114,7 +113,7 @@ public class AchievementEvent : Singleton<AchievementEvent>
     /// <param name="type"></param>
     public void CheckCurCompleteDay(AchievementType type)
     {
-        AchievementData data = achievementDatasDay[(int) type - 10];
+        AchievementData data = achievementDatasDay[type - AchievementType.DAY_1];
 
         if (type == AchievementType.DAY_7)
         {
@@ -161,8 +160,7 @@ public class AchievementEvent : Singleton<AchievementEvent>
     /// <param name="type"></param>
     public void SetCurCountDay(AchievementType type, int value = 1)
     {
-        int data = GetCurCountDay(type);
-        PlayerPrefs.SetInt("AchievementEventDay" + type,data += value);
+        PlayerPrefs.SetInt("AchievementEventDay" + type,GetCurCountDay(type) + value);
     }
     
     /// <summary>

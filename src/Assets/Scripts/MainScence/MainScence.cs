@@ -234,7 +234,7 @@ public class MainScence : Singleton<MainScence>
     {
         //更新车图标
         carAttribute = getCurAffordCar();
-        mainCar.overrideSprite = CommonResources.LoadSprite(carAttribute.resourceName,"Car/");
+        mainCar.overrideSprite = CommonResources.LoadSprite(carAttribute.resourceName,CommonResources.PathCarL);
         
         //更新价格
         cost = CommonConvert.GetItemBuyCoin(BigInteger.Parse(carAttribute.priceBuyCoin),getRiseTime(carAttribute.id),1.07f);
@@ -278,13 +278,12 @@ public class MainScence : Singleton<MainScence>
 
     private void setRiseTime(int level)
     {
-        int data = getRiseTime(level);
-        PlayerPrefs.SetInt("riseTimeCoin" + level, ++data);
+        PlayerPrefs.SetInt("riseTimeCoin" + level, getRiseTime(level) + 1);
     }
 
     public void UpdateCurSelectCar()
     {
-        selectCar.GetComponent<Image>().overrideSprite = CommonResources.LoadSprite(selectedCar.ToString("00"),"Car/");
+        selectCar.GetComponent<Image>().overrideSprite = CommonResources.LoadSprite(selectedCar.ToString("00"),CommonResources.PathCarL);
     }
 
 

@@ -56,9 +56,9 @@ public class OfflineManager : MonoBehaviour
 
         BigInteger count = (BigInteger) Math.Max(second, 0);
 
-        int configTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("offlineCoinRewardTime"));
-        int configMinTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("offlineCoinMinTime"));
-        int configMaxTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("offlineCoinMaxTime"));
+        int configTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData(ConfigKey.offlineCoinRewardTime));
+        int configMinTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData(ConfigKey.offlineCoinMinTime));
+        int configMaxTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData(ConfigKey.offlineCoinMaxTime));
         
         BigInteger time = BigInteger.Min(count, configMaxTime) / configTime;
         
@@ -96,7 +96,7 @@ public class OfflineManager : MonoBehaviour
             }
         }
         
-        int configCarTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("offlineCarRewardTime"));
+        int configCarTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData(ConfigKey.offlineCarRewardTime));
         BigInteger carTime = count / configCarTime;
         
         //遍历emptyCarBox是否为0 ？ 创建；
@@ -121,7 +121,7 @@ public class OfflineManager : MonoBehaviour
             "总收益:" + configCarTime);
         
         //挂载体力恢复
-        int configPowerTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData("offlinePowerRewardTime"));
+        int configPowerTime = int.Parse(Singleton<ConfigMgr>.Instance.getConfigData(ConfigKey.offlinePowerRewardTime));
         BigInteger powerCount = count / configPowerTime;
 
         powerCount = powerCount > Singleton<GamePref>.Instance.defaultMaxPower ? Singleton<GamePref>.Instance.defaultMaxPower : powerCount;

@@ -14,8 +14,8 @@ public class OnCombine : MonoBehaviour
     {
         this.gameObject.SetActive(true); //播放特效
 
-        carRight.overrideSprite = CommonResources.LoadSprite(id.ToString("00"), "Car/");
-        carLeft.overrideSprite = CommonResources.LoadSprite(id.ToString("00"), "Car/");
+        carRight.overrideSprite = CommonResources.LoadSprite(id.ToString("00"), CommonResources.PathCarL);
+        carLeft.overrideSprite = CommonResources.LoadSprite(id.ToString("00"), CommonResources.PathCarL);
     }
 
     public void onCombinePar()

@@ -62,7 +62,7 @@ public class PowerManager : Singleton<PowerManager>
         }
         
         //直接设置
-        lastCount.text = ((120 - timeCount) / 60).ToString("00") + ":" + ((120 - timeCount) % 60).ToString("00");
+        lastCount.text = ((defaultTime - timeCount) / 60).ToString("00") + ":" + ((defaultTime - timeCount) % 60).ToString("00");
         while (timeCount <= defaultTime)
         {
             yield return new WaitForSeconds(1f);
@@ -74,7 +74,7 @@ public class PowerManager : Singleton<PowerManager>
             }
 
             lastCount.gameObject.SetActive(true);
-            lastCount.text = ((120 - timeCount) / 60).ToString("00") + ":" + ((120 - timeCount) % 60).ToString("00");
+            lastCount.text = ((defaultTime - timeCount) / 60).ToString("00") + ":" + ((defaultTime - timeCount) % 60).ToString("00");
             timeCount++;
             if (timeCount > defaultTime)
             {

@@ -129,9 +129,9 @@ public class CarItem : MonoBehaviour ,IBeginDragHandler,IDragHandler, IEndDragHa
 
                 curLevelText.transform.parent.gameObject.SetActive(true);
 
-                curCarOnDrag.overrideSprite = CommonResources.LoadSprite(curLevel.ToString("00"),"Car/");
+                curCarOnDrag.overrideSprite = CommonResources.LoadSprite(curLevel.ToString("00"),CommonResources.PathCarL);
 
-                curCarImage.overrideSprite = CommonResources.LoadSprite(curLevel.ToString("00"),"Car/");
+                curCarImage.overrideSprite = CommonResources.LoadSprite(curLevel.ToString("00"),CommonResources.PathCarL);
 
                 curCarImage.transform.SetAsLastSibling();
 

@@ -27,7 +27,7 @@ public class SelectCarWindows : WindowsBase
         {
             Image go = content.GetChild(i).GetComponent<Image>();
             gameObjects.Add(go);
-            go.overrideSprite = CommonResources.LoadSprite((i).ToString("00"),"Car/");
+            go.overrideSprite = CommonResources.LoadSprite((i).ToString("00"),CommonResources.PathCarL);
         }
 
         isInit = true;

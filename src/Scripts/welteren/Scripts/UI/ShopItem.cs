@@ -51,7 +51,7 @@ public class ShopItem : MonoBehaviour
     public void SetValue()
     {
         curLvlText.text = "lv." + item.id;
-        carImage.overrideSprite = CommonResources.LoadSprite(item.resourceName,"Car/");
+        carImage.overrideSprite = CommonResources.LoadSprite(item.resourceName,CommonResources.PathCarL);
         carName.text = item.carName;
         coinCost = CommonConvert.GetItemBuyCoin(BigInteger.Parse(item.priceBuyCoin), riseTimeCoin,1.07f);
         diamoundCost = CommonConvert.GetItemBuyDiamound(int.Parse(item.priceBuyDiamound),riseTimeDiamound, int.Parse(item.priceBuyDiamoundRise));

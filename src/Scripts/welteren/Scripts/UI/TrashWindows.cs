@@ -32,7 +32,7 @@ public class TrashWindows : WindowsBase
         this.item = item;
         id = item.curLevel;
         value = BigInteger.Parse(item.carAttribute.priceSaleCoin);
-        onTrashCarImage.overrideSprite = CommonResources.LoadSprite(id.ToString("00"), "Car/");
+        onTrashCarImage.overrideSprite = CommonResources.LoadSprite(id.ToString("00"), CommonResources.PathCarL);
         onTrashCarText.text = CommonConvert.StringFormat(value);
     }
     public override void OnClose()
