@@ -23,7 +23,7 @@ namespace UnityEngine
         sealed class SceneOp
         {
             internal string name; internal int index = -1; internal LoadSceneMode mode; internal bool unload;
-            internal AsyncOperation op;
+            internal AsyncOperation asyncOperation;
         }
         sealed class InvokeEntry { internal MonoBehaviour owner; internal string method; internal float at, repeat; internal bool cancelled; }
 
@@ -44,8 +44,9 @@ namespace UnityEngine
 
         /// <summary>Where Debug.Log and the sound lines go.</summary>
         public static TextWriter Log { get; set; } = Console.Out;
-        /// <summary>Called at the end of each fixed step (physics) and each frame after the scripts' Update (tweens).</summary>
+        /// <summary>Called at the end of each fixed step (physics).</summary>
         internal static event Action<float> FixedStepped;
+        /// <summary>Called each frame after the scripts' Update (tweens, Animator events).</summary>
         internal static event Action FrameUpdated;
         internal static event Action Resetting;
 
@@ -111,7 +112,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Runs frames for that much game time (frames of 1/60 s, at least one).</summary>
+        /// <summary>Runs frames of 1/60 s for that many seconds (at least one frame).</summary>
         public static void Run(float seconds)
         {
             int frames = Math.Max(1, (int)Math.Round(seconds * 60f));
@@ -165,25 +166,25 @@ namespace UnityEngine
 
         internal static AsyncOperation QueueLoad(string name, int index, LoadSceneMode mode, bool async)
         {
-            var op = new SceneOp { name = name, index = index, mode = mode, op = async ? new AsyncOperation() : null };
+            var op = new SceneOp { name = name, index = index, mode = mode, asyncOperation = async ? new AsyncOperation() : null };
             sceneOps.Add(op);
-            return op.op;
+            return op.asyncOperation;
         }
         internal static AsyncOperation QueueUnload(string name)
         {
-            var op = new SceneOp { name = name, unload = true, op = new AsyncOperation() };
-            op.op.progressValue = 0.9f;
+            var op = new SceneOp { name = name, unload = true, asyncOperation = new AsyncOperation() };
+            op.asyncOperation.progressValue = 0.9f;
             sceneOps.Add(op);
-            return op.op;
+            return op.asyncOperation;
         }
 
         static void ProcessSceneOps()
         {
-            foreach (var pending in sceneOps) if (pending.op != null && !pending.unload) pending.op.progressValue = Math.Min(0.9f, pending.op.progressValue + 0.3f);
+            foreach (var pending in sceneOps) if (pending.asyncOperation != null && !pending.unload) pending.asyncOperation.progressValue = Math.Min(0.9f, pending.asyncOperation.progressValue + 0.3f);
             while (sceneOps.Count > 0)
             {
                 var next = sceneOps[0];
-                if (next.op != null && !next.unload && (next.op.progressValue < 0.9f || !next.op.allowSceneActivation)) break;
+                if (next.asyncOperation != null && !next.unload && (next.asyncOperation.progressValue < 0.9f || !next.asyncOperation.allowSceneActivation)) break;
                 sceneOps.RemoveAt(0);
                 if (next.unload)
                 {
@@ -192,7 +193,7 @@ namespace UnityEngine
                     else Debug.LogError("Scene to unload is invalid: " + next.name);
                 }
                 else LoadNow(next);
-                if (next.op != null) next.op.progressValue = 1f;
+                if (next.asyncOperation != null) next.asyncOperation.progressValue = 1f;
             }
         }
 
@@ -286,9 +287,8 @@ namespace UnityEngine
 
         static void CallAll(string message)
         {
-            var list = behaviours.ToArray();
             bool removeDead = false;
-            foreach (var b in list)
+            foreach (var b in behaviours.ToArray())
             {
                 if (b.destroyed) { removeDead = true; continue; }
                 if (!b.started || !b.isActiveAndEnabled || b.go.sceneData == null) continue;
@@ -372,8 +372,7 @@ namespace UnityEngine
         {
             try
             {
-                var ps = m.GetParameters();
-                return m.Invoke(target, ps.Length == 0 ? null : new[] { arg });
+                return m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             catch (ArgumentException e) { Debug.LogException(e); }
@@ -536,7 +535,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
+        internal static void InvokeRepeating(MonoBehaviour owner, string method, float time, float repeat) =>
             invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
         internal static void CancelInvoke(MonoBehaviour owner)
         {

@@ -181,7 +181,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The legacy Animation component: a clip played writes "animation: <name>" to Engine.Log.</summary>
+    /// <summary>The legacy Animation component: a clip played writes "animation: NAME" to Engine.Log.</summary>
     public class Animation : Behaviour
     {
         public bool Play(string animation)

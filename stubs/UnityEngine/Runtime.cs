@@ -10,7 +10,7 @@ namespace UnityEngine
     /// <summary>The virtual clock: each frame is 1/60 s of unscaled time.</summary>
     public static class Time
     {
-        public const float FrameTime = 1f / 60f;
+        const float FrameTime = 1f / 60f;
         static float frameDelta, fixedStep = 0.02f, scale = 1f;
         static bool inFixed;
         public static int frameCount { get; private set; }
@@ -56,7 +56,7 @@ namespace UnityEngine
             if (!File.Exists(path)) return;
             using var doc = JsonDocument.Parse(File.ReadAllText(path));
             foreach (var p in doc.RootElement.EnumerateObject())
-                values[p.Name] = p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetInt32() : (object)p.Value.ToString();
+                values[p.Name] = p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetInt32() : p.Value.ToString();
         }
 
         public static void Save()
@@ -165,6 +165,7 @@ namespace UnityEngine
     /// <summary>A blank image: a name, nothing to draw.</summary>
     public class Sprite : Object
     {
+        /// <summary>Not a Unity API: the start makes its blank placeholders with it.</summary>
         public static Sprite Create(string name) => new Sprite { name = name };
         public int GetPhysicsShapeCount() => 0;
         public int GetPhysicsShape(int shapeIdx, List<Vector2> physicsShape) => 0;
@@ -173,6 +174,7 @@ namespace UnityEngine
     /// <summary>A sound with a name and no samples.</summary>
     public class AudioClip : Object
     {
+        /// <summary>Not a Unity API: the start makes its placeholder clips with it.</summary>
         public static AudioClip Create(string name) => new AudioClip { name = name };
     }
 

@@ -67,8 +67,8 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get => onEndEditValue; set => onEndEditValue = value; }
     }
 
-    [RequireComponent(typeof(RectTransform))]
     /// <summary>Dragging moves the content by the pointer's movement (no inertia, no elasticity).</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : Behaviour, UnityEngine.EventSystems.IDragHandler
     {
         RectTransform contentValue;
