@@ -22,7 +22,7 @@ public static class Kit
     /// <summary>A new object under parent with a component T.</summary>
     public static T Node<T>(string name, Transform parent, bool ui = false) where T : Component => Go(name, parent, ui).AddComponent<T>();
 
-    /// <summary>A new UI object with a Text or an Image and a Button, as a UI button is built.</summary>
+    /// <summary>A new UI object with an Image and a Button, and a child "Text" showing label when one is given, as a UI button is built.</summary>
     public static Button Button(string name, Transform parent, string label = null)
     {
         var button = Node<Image>(name, parent, true).gameObject.AddComponent<Button>();

@@ -67,7 +67,7 @@ public static class Launcher
             {
                 case "click": Click(Arg(1), output); break;
                 case "drag": Drag(Arg(1), Arg(2), output); break;
-                case "type": Type(Arg(1), parts.Length > 2 ? parts[2] : "", output); break;
+                case "type": Type(Arg(1), parts.Length > 2 ? parts[2] : ""); break;
                 case "hold": Input.SetTouch(true); Engine.Step(); break;
                 case "release": Input.SetTouch(false); Engine.Step(); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(1), true)); Engine.Step(); break;
@@ -147,7 +147,7 @@ public static class Launcher
         return new T[0];
     }
 
-    static void Type(string path, string text, TextWriter output)
+    static void Type(string path, string text)
     {
         var field = Find(path).GetComponent<InputField>() ?? throw new ArgumentException("no input field at " + path);
         field.text = text;

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// Starts the game as the Unity player would, then reads one command a line from standard input.

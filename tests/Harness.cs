@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A fresh start of the game for one test, as `dotnet run --project example` makes it, with PlayerPrefs in memory:
+/// A fresh start of the game for one test, as `dotnet run --project example` makes it, with PlayerPrefs in memory unless a file is given:
 /// typed commands in, printed lines out.
 /// </summary>
 public sealed class Game : IDisposable

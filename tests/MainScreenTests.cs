@@ -9,9 +9,9 @@ using Xunit;
 /// <summary>The main screen: buying, merging, swapping, selling and choosing cars, idle income, gift boxes, air drops, the guide.</summary>
 public class MainScreenTests
 {
-    static Action Prefs(string json) => () =>
+    static Action Prefs(string pairs) => () =>
     {
-        foreach (var pair in json.Split(',').Select(p => p.Split('=')))
+        foreach (var pair in pairs.Split(',').Select(p => p.Split('=')))
             if (pair[0] == "coins") PlayerPrefs.SetString("GamePrefCoinBigIntegerKey", pair[1]);
             else PlayerPrefs.SetInt(pair[0], int.Parse(pair[1]));
     };
@@ -25,7 +25,7 @@ public class MainScreenTests
     [Fact]
     public void BuyingPaysTheShownPriceIntoTheFirstEmptySlotUntilNoSlotOrTooFewCoins()
     {
-        using var game = new Game(prefs: Prefs("coins=250," + Cars(3, 12, 1)));
+        using var game = new Game(prefs: Prefs("coins=250," + Cars(3, MainScene.Slots, 1)));
         game.Do("click buyCar");
         Assert.Equal("1", game.Text("car1/levelback/Text"));
         Assert.Equal("150", game.Text("CoinController/cur"));
@@ -48,8 +48,7 @@ public class MainScreenTests
     public void MergingRaisesTheTargetAndANewLevelShowsItsCarAndPaysItsDiamonds()
     {
         using var game = new Game(prefs: Prefs("maxItemId=2,carItemLv1=1,carItemLv2=1,carItemLv3=2,carItemLv4=2,carItemLv5=20,carItemLv6=20"));
-        var log = game.Do("drag car1 car2");
-        Assert.Contains("sound: COMBINE", log);
+        Assert.Contains("sound: COMBINE", game.Do("drag car1 car2"));
         Assert.Equal("2", game.Text("car2/levelback/Text"));
         Assert.False(game.Shown("car1/levelback"));
         Assert.True(game.Shown("CarManager/onCombineSpark(Clone)"));
@@ -153,7 +152,7 @@ public class MainScreenTests
     [Fact]
     public void EveryTenSecondsABoxDropsIntoAnEmptySlotAndOpensIntoItsCar()
     {
-        using var game = new Game(prefs: Prefs("maxItemId=7,carItemLv1=2," + Cars(3, 12, 1)));
+        using var game = new Game(prefs: Prefs("maxItemId=7,carItemLv1=2," + Cars(3, MainScene.Slots, 1)));
         game.Do("wait 9.5");
         Assert.False(game.Shown("car2/GiftBox"));
         game.Do("wait 1");
@@ -262,7 +261,7 @@ public class MainScreenTests
         File.WriteAllText(file, "{}");
         try
         {
-            using (var game = new Game(prefs: Prefs(Cars(1, 12, 1)), prefsFile: file))
+            using (var game = new Game(prefs: Prefs(Cars(1, MainScene.Slots, 1)), prefsFile: file))
             {
                 Singleton<MainScence>.Instance.addCurItemQueue(4, 2);
                 Singleton<MainScence>.Instance.addCurItemQueue(10);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using GarnoNo;
 using UnityEngine;
 using Xunit;
 
@@ -55,7 +54,7 @@ public class RaceTests
         Drive(game, () => Time.time >= end, seconds + 2f);
     }
 
-    /// <summary>Takes the props off the roads laid and to be laid, then puts the named ones on a turn.</summary>
+    /// <summary>With no turn, takes the props off the roads laid and to be laid; with one, shows only the named props on that turn.</summary>
     internal static void Props(RoadObject turn = null, params string[] names)
     {
         var creator = RacingManager.Instance.roadCreator;
@@ -319,7 +318,7 @@ public class RaceTests
         Assert.All(endless.Skip(scaler), r => Assert.Equal(0.75f, r.scale));
     }
 
-    /// <summary>The roads a race's RoadCreator lays, as far as count, with their index numbers.</summary>
+    /// <summary>The roads a race's RoadCreator lays, plus up to count more asked for, each with its type, index number, level-changer begin and scale.</summary>
     static List<(RoadTypes type, int index, bool begin, float scale)> Spawned(int level, string button, int count)
     {
         using var game = Race(level);

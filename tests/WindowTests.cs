@@ -63,7 +63,7 @@ public class WindowTests
             Assert.Contains("ad: interstitial 1", game.Do("click ShopWindows/close", "wait 1"));
             Assert.False(game.Shown("ShopWindows"));
         }
-        using (var full = Start(() => { for (int i = 1; i <= 12; i++) PlayerPrefs.SetInt("carItemLv" + i, 1); }))
+        using (var full = Start(() => { for (int i = 1; i <= MainScene.Slots; i++) PlayerPrefs.SetInt("carItemLv" + i, 1); }))
         {
             full.Do("click openShop", "wait 1", "click ShopItem(Clone)/coinBuy");
             Assert.True(Says("没有空位了"));
@@ -115,8 +115,7 @@ public class WindowTests
             PlayerPrefs.SetString("SignManagerlastTime", "2020-01-01");
             PlayerPrefs.SetInt("SignManagercurSignDay", lastDay);
         });
-        var lines = game.Do("wait 1", "click SignWindows/" + button, "wait 1");
-        Assert.Contains(button == "confirm" ? "ad: rewarded video" : "ad: interstitial 1", lines);
+        Assert.Contains(button == "confirm" ? "ad: rewarded video" : "ad: interstitial 1", game.Do("wait 1", "click SignWindows/" + button, "wait 1"));
         Assert.Equal(day, PlayerPrefs.GetInt("SignManagercurSignDay"));
         Assert.Equal((50 + diamonds).ToString(), game.Text("DiamoundController/text"));
         Assert.Equal(Today, PlayerPrefs.GetString("SignManagerlastTime"));

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The amounts the screens show and the prices that rise with each purchase.</summary>
-public class BuildTests
+public class AmountAndPriceTests
 {
     [Theory]
     [InlineData("999", "999")]
@@ -24,7 +24,7 @@ public class BuildTests
         Assert.InRange((double)CommonConvert.GetItemBuyCoin(100, 300), 0.9999 * 100 * System.Math.Pow(1.07, 300), 1.0001 * 100 * System.Math.Pow(1.07, 300));
         Assert.Equal(16, CommonConvert.GetItemBuyDiamound(10, 3, 2));
 
-        // the free coins' buy price rises by the configured rate, read the same in any locale
+        // a car's coin price rises by its configured rate (priceBuyCoinRise), read the same in any locale
         using var game = new Game(prefs: () => PlayerPrefs.SetInt("riseTimeCoin1", 2));
         var culture = System.Globalization.CultureInfo.CurrentCulture;
         System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
