@@ -190,7 +190,7 @@ namespace GarnoNo
             float time = TwoStepTime;
             double rubyValue = Math.Floor(totalValue / amount);
             double leftOver = totalValue % amount;
-            float offset = time / (float)amount;
+            float offset = time / amount;
             for (int i = 0; i < amount; i++)
             {
                 Ruby ruby = ObjectPooler.Instance.GetPooledObject<Ruby>();

@@ -32,7 +32,7 @@ public class EndGameScript : RGMonoBehaviour
 
         ShowEndGameAD();
         gameObject.SetActive(true);
-        endlessOverPanel.onGameOver(Singleton<GameManager>.Instance.Score, (int)CarUserDataManager.Instance.HighScore);
+        endlessOverPanel.onGameOver(Singleton<GameManager>.Instance.Score, CarUserDataManager.Instance.HighScore);
         Singleton<GameManager>.Instance.levelProgress.OnShow(false);
     }
 
